@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using RAIN.Core;
 using RAIN.Action;
-using RAIN.Belief;
 using Pathfinding;
 using Boo.Lang.Runtime;
 

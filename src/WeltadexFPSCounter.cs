@@ -13,20 +13,20 @@ public class WeltadexFPSCounter : UnityEngine.MonoBehaviour
 	
 	private WeltadexGame gameController;
 
-	public override void Awake()
+	public virtual void Awake()
 	{
 		// A non-empty "debug" preference overrides the inspector value. It must parse as a boolean
 		// string, or Convert throws.
 		if (!String.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("debug"))) debug = Convert.ToBoolean(UnityEngine.PlayerPrefs.GetString("debug"));
 	}
 
-	public override void Start()
+	public virtual void Start()
 	{
 		timeleft = updateInterval;
 		gameController = (WeltadexGame) GetComponent(typeof(WeltadexGame));
 	}
 	
-	public override void Update()
+	public virtual void Update()
 	{
 		if (debug)
 		{
@@ -48,7 +48,7 @@ public class WeltadexFPSCounter : UnityEngine.MonoBehaviour
 		}
 	}
 	
-    public override void OnGUI()
+    public virtual void OnGUI()
     {
         if (debug)
         {
@@ -62,6 +62,6 @@ public class WeltadexFPSCounter : UnityEngine.MonoBehaviour
         }
     }
     
-	public override void Main()
+	public virtual void Main()
 	{}
 }

@@ -170,6 +170,7 @@ public class WeltadexGame : MonoBehaviour
 				    
 		    // sendImportant is used so the master learns which character the slave controls.
 		    WeltadexGameSocket.sendImportant("coopCharSlave", coopChar); //tell the master that this is the slave instance wich is telling
+		    WeltadexGameSocket.sendImportant("require", "initData"); //ask the master for its health, lights and reloads
 		    debugLog("Setup for Coop Slave, removed A* for performance.");
 	    }   
      }

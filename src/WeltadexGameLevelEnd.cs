@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using RAIN.Core;
-using RAIN.Entities;
 
 /// <summary>
 /// Ends the level once the player is within activationRadius and no live, gameplay-activated enemy

@@ -6,9 +6,6 @@ using System;
 using UnityEngine;
 using RAIN.Core;
 using RAIN.Action;
-using RAIN.Memory;
-using RAIN.Perception;
-using RAIN.Motion;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -6,9 +6,6 @@ using System;
 using UnityEngine;
 using RAIN.Core;
 using RAIN.Action;
-using RAIN.Memory;
-using RAIN.Perception;
-using RAIN.Motion;
 
 /// <summary>
 /// NGUI button whose alpha follows its own widget or its tween target, and which can open a URL or

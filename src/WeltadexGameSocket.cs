@@ -509,8 +509,8 @@ public class WeltadexGameSocket : MonoBehaviour
 		send ("weltadexHealth", WeltadexGame.health.weltadex);
 		send ("ezzilHealth", WeltadexGame.health.ezzil);
 		send ("currentChar", WeltadexGame.currentChar);
-		send ("weltadexSpell", WeltadexGame.reloadables.weltadexSpell.reloaded);
-		send ("ezzilSpecialAttack", WeltadexGame.reloadables.ezzilSpecialAttack.reloaded);
+		send ("weltadexSpellReloaded", WeltadexGame.reloadables.weltadexSpell.reloaded);
+		send ("ezzilSpecialAttackReloaded", WeltadexGame.reloadables.ezzilSpecialAttack.reloaded);
 		send ("lightOfDreamsBlue", WeltadexGame.lightOfDreams.blue);
 		send ("lightOfDreamsGreen", WeltadexGame.lightOfDreams.green);
 		send ("lightOfDreamsRed", WeltadexGame.lightOfDreams.red);
