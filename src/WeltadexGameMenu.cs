@@ -576,6 +576,18 @@ public partial class WeltadexGameMenu : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// The menu camera's listener is on only while the menu is shown, so the level's listener takes
+	/// over in play.
+	/// </summary>
+	public virtual void activateMenuAudioListener(bool activate)
+	{
+		AudioListener listener = (AudioListener)menuCam.GetComponent(typeof(AudioListener));
+		
+		if(listener)
+			listener.enabled = activate;
+	}
+	
 	public virtual void hideUnforced()
 	{
 		hide(false);	
