@@ -121,6 +121,12 @@ public class UICheckbox : MonoBehaviour
         }
     }
 
+    /// <summary>A click toggles the checkbox, as a tap on it does in NGUI.</summary>
+    public virtual void OnClick()
+    {
+        isChecked = !isChecked;
+    }
+
     public virtual void Start()
     {
         mStarted = true;
