@@ -95,11 +95,6 @@ public class WeltadexGame : MonoBehaviour
 		// Most members are static and refer to this single instance; a second WeltadexGame in the
 		// scene would overwrite them.
 		controller = this;	
-        if (!WeltadexGameMenu.menu)
-        {
-	        Instantiate(_generalInterface.mainMenu, Vector3.zero, Quaternion.identity);	 
-	        WeltadexGameMenu.hideMenu(false);
-	    }
         
         // Awake reads prefs first, then sets up coop, then copies the static fields, then sets up
         // the interface. setupInterface reads the statics set by the steps before it, and
@@ -109,6 +104,13 @@ public class WeltadexGame : MonoBehaviour
 	    setupCoopMode();
 	    setStaticVars(true);
 	    setupInterface();
+	    
+        // The menu is made last: its Awake sets the input mode, which sets up the interface.
+        if (!WeltadexGameMenu.menu)
+        {
+	        Instantiate(_generalInterface.mainMenu, Vector3.zero, Quaternion.identity);	 
+	        WeltadexGameMenu.hideMenu(false);
+	    }
 	}
 
     public virtual void usePlayerPrefVars()
