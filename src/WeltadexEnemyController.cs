@@ -402,13 +402,13 @@ public class WeltadexEnemyController : LizzEAIPath
 		// difficulty-scaled value.
 		health = Mathf.Clamp(health, 0, originHealth);
     	
-		// A negative amount is damage. It wakes the enemy, records the player's damage, picks a
+		// A negative amount is damage. It wakes the enemy, records the damage it takes, picks a
 		// random hurt animation from 1 to damageAniCount, and forces pursuit.
 		if (amount < 0)
 		{
 			if (!gameplayActivated) activateGameplay(true);
 			
-			if (weltadexEnemy) weltadexEnemy.playerDamage += amount;
+			if (weltadexEnemy) weltadexEnemy.enemyDamage -= amount;
 			
 			rain.Agent.actionContext.SetContextItem("charDamage", UnityEngine.Random.Range(1, actions.damageAniCount + 1));
 			
