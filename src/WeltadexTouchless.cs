@@ -94,8 +94,8 @@ public class WeltadexTouchless : MonoBehaviour
 		WeltadexTouchless._interface = __interface;	
 		 
 		// This runs in Awake, so controller is already set here, and setActive does not load a
-		// second copy.
-		setActive(true);
+		// second copy. The state asked for before the load is kept.
+		setActive(_active);
 	}
 
 	// Important while switching between scenes.
