@@ -582,10 +582,7 @@ public partial class WeltadexGameMenu : MonoBehaviour
 	/// </summary>
 	public virtual void activateMenuAudioListener(bool activate)
 	{
-		AudioListener listener = (AudioListener)menuCam.GetComponent(typeof(AudioListener));
-		
-		if(listener)
-			listener.enabled = activate;
+		((AudioListener)menuCam.GetComponent(typeof(AudioListener))).enabled = activate;
 	}
 	
 	public virtual void hideUnforced()
