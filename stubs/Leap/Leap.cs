@@ -67,47 +67,51 @@ namespace Leap
         }
     }
 
-    public class HandList : IEnumerable<Hand>
+    // A frame's list of items: an index past its end gives an invalid item, as the device does.
+    public class LeapList<T> : IEnumerable<T>
     {
-        private readonly List<Hand> items = new List<Hand>();
+        private readonly List<T> items = new List<T>();
+        private readonly Func<T> invalid;
+        private readonly Func<T, bool> isValid;
+
+        protected LeapList(Func<T> invalid, Func<T, bool> isValid)
+        {
+            this.invalid = invalid;
+            this.isValid = isValid;
+        }
 
         public int Count { get { return items.Count; } }
 
-        public Hand this[int index]
+        public T this[int index]
         {
-            get { return index >= 0 && index < items.Count ? items[index] : Hand.Invalid; }
+            get { return index >= 0 && index < items.Count ? items[index] : invalid(); }
         }
 
-        public void Add(Hand hand) { items.Add(hand); }
+        public void Add(T item) { items.Add(item); }
 
-        // The hand with the smallest palm x, or an invalid hand when there is none.
-        public Hand Leftmost
+        // The item with the smallest key, or an invalid item when there is none.
+        protected T Least(Func<T, float> key)
         {
-            get
-            {
-                Hand result = Hand.Invalid;
-                foreach (Hand h in items)
-                    if (!result.IsValid || h.PalmPosition.x < result.PalmPosition.x)
-                        result = h;
-                return result;
-            }
+            T result = invalid();
+            foreach (T item in items)
+                if (!isValid(result) || key(item) < key(result))
+                    result = item;
+            return result;
         }
 
-        public Hand Rightmost
-        {
-            get
-            {
-                Hand result = Hand.Invalid;
-                foreach (Hand h in items)
-                    if (!result.IsValid || h.PalmPosition.x > result.PalmPosition.x)
-                        result = h;
-                return result;
-            }
-        }
-
-        public IEnumerator<Hand> GetEnumerator() { return items.GetEnumerator(); }
+        public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
 
         IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+    }
+
+    public class HandList : LeapList<Hand>
+    {
+        public HandList() : base(() => Hand.Invalid, h => h.IsValid) { }
+
+        // The hand with the smallest palm x, or an invalid hand when there is none.
+        public Hand Leftmost { get { return Least(h => h.PalmPosition.x); } }
+
+        public Hand Rightmost { get { return Least(h => -h.PalmPosition.x); } }
     }
 
     public class Pointable
@@ -140,35 +144,12 @@ namespace Leap
         }
     }
 
-    public class PointableList : IEnumerable<Pointable>
+    public class PointableList : LeapList<Pointable>
     {
-        private readonly List<Pointable> items = new List<Pointable>();
-
-        public int Count { get { return items.Count; } }
-
-        public Pointable this[int index]
-        {
-            get { return index >= 0 && index < items.Count ? items[index] : Pointable.Invalid; }
-        }
-
-        public void Add(Pointable pointable) { items.Add(pointable); }
+        public PointableList() : base(() => Pointable.Invalid, p => p.IsValid) { }
 
         // The tip furthest from the user (smallest z), or an invalid pointable when there is none.
-        public Pointable Frontmost
-        {
-            get
-            {
-                Pointable result = Pointable.Invalid;
-                foreach (Pointable p in items)
-                    if (!result.IsValid || p.StabilizedTipPosition.z < result.StabilizedTipPosition.z)
-                        result = p;
-                return result;
-            }
-        }
-
-        public IEnumerator<Pointable> GetEnumerator() { return items.GetEnumerator(); }
-
-        IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+        public Pointable Frontmost { get { return Least(p => p.StabilizedTipPosition.z); } }
     }
 
     public class Gesture
@@ -263,19 +244,10 @@ namespace Leap
         public float Progress { get { return progress; } }
     }
 
-    public class GestureList : IEnumerable<Gesture>
+    public class GestureList : LeapList<Gesture>
     {
-        private readonly List<Gesture> items = new List<Gesture>();
-
-        public int Count { get { return items.Count; } }
-
-        public Gesture this[int index] { get { return items[index]; } }
-
-        public void Add(Gesture gesture) { items.Add(gesture); }
-
-        public IEnumerator<Gesture> GetEnumerator() { return items.GetEnumerator(); }
-
-        IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+        public GestureList()
+            : base(() => new Gesture(-1, Gesture.GestureType.TYPE_INVALID, Gesture.GestureState.STATE_INVALID), g => g.IsValid) { }
     }
 
     // The box above the device in which hands are tracked; NormalizePoint maps it onto 0..1.
