@@ -92,6 +92,12 @@ public class PlayerTests : PlayingTest
         Assert.InRange(enemy.health, 30 - 20, 30 - 10);
         Assert.NotEmpty(WeltadexGame.playerController.weltadex.gameObj.GetComponentInChildren<WeltadexWeapon>().points);
         Assert.Empty(WeltadexGame.playerController.ezzil.gameObj.GetComponentInChildren<WeltadexWeapon>().points);
+
+        Run("frames 30 Horizontal=1");
+        float x = PlayerPos.x;
+        Run("frames 60 Horizontal=-1");
+        Assert.True(PlayerPos.x < x - 2, "turned round and walked back: " + PlayerPos);
+        Assert.Equal(0, PlayerPos.y);
     }
 
     [Fact]

@@ -130,8 +130,9 @@ namespace UnityEngine
             Vector3 axis = Cross(a, b);
             if (axis.sqrMagnitude < 1e-12f)
             {
-                // Opposite directions: any axis at a right angle to current will do.
-                axis = Cross(a, MathF.Abs(a.y) < 0.99f ? up : right);
+                // Opposite directions: any axis at a right angle to current will do; up's part at a right
+                // angle to it keeps a direction in the ground plane there.
+                axis = MathF.Abs(a.y) < 0.99f ? up - a * a.y : Cross(a, right);
             }
             axis = axis.normalized;
             float t = maxRadiansDelta;
