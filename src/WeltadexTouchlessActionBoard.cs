@@ -207,7 +207,8 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if (leap != null && leap.IsConnected && receiveInput)
+		// A disconnected device gives frames without hands, so a lost device counts as a lost hand.
+		if (leap != null && receiveInput)
 		{
 			currentFrame = leap.Frame();
 			interactionBox = currentFrame.InteractionBox;
@@ -474,31 +475,31 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 							break;
 					}
 					// Returning here skips the reset below; reaching the reset means the left hand
-					// was lost or never qualified.
+					// was lost or never qualified, or is not used.
 					return;
 				}
 			}
-			// not using or lost leftHand
-			leftHand = Leap.Hand.Invalid;
-			leftHandCalibrationState = LeftHandCalibrationState.None;
-			initialLeftHandPosition = Leap.Vector.Zero;
-			initialLeftHandDirection = Leap.Vector.Zero;
-			axisHorizontal = 0;
-			axisVertical = 0;
-			// Only after the first calibration; the alpha check makes the overlay fade in and the
-			// pause start once, not every frame.
-			if (WeltadexGame.controller && WeltadexTouchless.calibratedOnce)
+		}
+		// not using or lost leftHand
+		leftHand = Leap.Hand.Invalid;
+		leftHandCalibrationState = LeftHandCalibrationState.None;
+		initialLeftHandPosition = Leap.Vector.Zero;
+		initialLeftHandDirection = Leap.Vector.Zero;
+		axisHorizontal = 0;
+		axisVertical = 0;
+		// Only after the first calibration; the alpha check makes the overlay fade in and the
+		// pause start once, not every frame.
+		if (WeltadexGame.controller && WeltadexTouchless.calibratedOnce)
+		{
+			TweenAlpha tweenAlpha;
+			if (WeltadexGame.generalInterface.hud.leapCalibrating.color.a == 0)
 			{
-				TweenAlpha tweenAlpha;
-				if (WeltadexGame.generalInterface.hud.leapCalibrating.color.a == 0)
-				{
-					tweenAlpha = TweenAlpha.Begin
-					(
-						WeltadexGame.generalInterface.hud.leapCalibrating.gameObject,
-						0.5f, 0.75f
-					);
-					WeltadexGame.pauseOverTime(true, 0.5f);
-				}
+				tweenAlpha = TweenAlpha.Begin
+				(
+					WeltadexGame.generalInterface.hud.leapCalibrating.gameObject,
+					0.5f, 0.75f
+				);
+				WeltadexGame.pauseOverTime(true, 0.5f);
 			}
 		}
 	}

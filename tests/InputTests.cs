@@ -97,6 +97,8 @@ public class InputTests : PlayingTest
 
         Run("leap hand -100 200 -30\nframes 60\nleap hand -100 200 0\nframes 30");
         Assert.True(PlayerPos.z > 2, "walked " + PlayerPos);
+        Run("frames 1 key=Escape\nframes 10\nframes 1 key=Escape\nwait 1");
+        Assert.Equal(1, Time.timeScale);
         Transform effects = WeltadexTouchlessActionBoard.dynamicPanel;
         Run("leap swipe 150 0");
         Assert.Equal("touchlessGestureWeltadex(Clone)", effects.GetChild(0).name);
@@ -108,7 +110,7 @@ public class InputTests : PlayingTest
         Run("leap hand -100 300 0\nframes 3\nleap hand -100 200 0");
         Assert.True(Highest(40) > 1, "jumped");
 
-        Run("leap none\nwait 7");
+        Run("leap off\nwait 7");
         Assert.False(WeltadexGameMenu.menu._interface.activeSelf);
         Run("wait 2");
         Assert.True(WeltadexGameMenu.menu._interface.activeSelf);
