@@ -719,9 +719,6 @@ public class WeltadexGame : MonoBehaviour
         // Slows time down to a full stop over 0.5 seconds behind the win overlay.
         pauseOverTime(true, 0.5f);
         
-        if (coopMode == CoopModes.Master)
-            WeltadexGameSocket.sendImportant("gameWon", true);
-        
         if (coopMode != CoopModes.Slave)
         {
             levelCleared(true);

@@ -461,6 +461,7 @@ public class WeltadexGameSocket : MonoBehaviour
 					WeltadexGame.playerController.playerDeath.boolParameter = weltadexGameSocketObject.boolValue;
 				}
 				break;
+			case "currentChar":
 			case "coopPlayerSwitchTo":
 				if (WeltadexGame.coopMode != CoopModes.None && System.Enum.GetName (typeof(Chars), WeltadexGame.currentChar) != weltadexGameSocketObject.stringValue) {
 					WeltadexGame.playerController.playerSwitch.boolParameter = true;

@@ -240,6 +240,9 @@ public class CoopTests : GameTest, IClassFixture<CoopServer>, IDisposable
         Assert.False(WeltadexGame.reloadables.ezzilSpecialAttack.reloaded);
         Assert.Equal("(10.0, 20.0, 30.0)", WeltadexMainDirectionalLight.mainLight.transform.eulerAngles.ToString());
 
+        host.Send("currentChar=Ezzil");
+        Assert.True(Until(() => WeltadexGame.currentChar == Chars.Ezzil), "the guest does not take the host's hero");
+
         host.Send("gameWon=true;guid=2345678");
         Assert.True(Until(() => WeltadexGame.generalInterface.hud.gameWonOverlay.gameObject.activeSelf));
     }
