@@ -1,5 +1,5 @@
-// Stand-in for NGUI: the controls the menu and HUD use (UIButton, UIButtonKeys, UISlider,
-// UICheckbox, UIInput) and UIFollowTarget. Sliders, checkboxes and inputs report to an
+// Stand-in for NGUI: the controls the menu and HUD use (UIButton, UIButtonKeys, UIButtonTween,
+// UISlider, UICheckbox, UIInput) and UIFollowTarget. Sliders, checkboxes and inputs report to an
 // eventReceiver by SendMessage(functionName), as the menu prefab wires them in NGUI.
 using UnityEngine;
 
@@ -42,6 +42,22 @@ public class UIButtonKeys : MonoBehaviour
 {
     public virtual void OnClick()
     {
+    }
+}
+
+/// <summary>
+/// Plays the tweens on tweenTarget forward when its button is clicked (NGUI's trigger OnClick, the
+/// only one stood in), as a menu button that slides a panel into view.
+/// </summary>
+public class UIButtonTween : MonoBehaviour
+{
+    public GameObject tweenTarget;
+
+    public virtual void OnClick()
+    {
+        if (enabled && tweenTarget != null)
+            foreach (UITweener tween in tweenTarget.GetComponents<UITweener>())
+                tween.Play(true);
     }
 }
 

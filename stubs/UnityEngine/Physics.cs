@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Bounds, RaycastHit, ControllerColliderHit, Collider,
-// BoxCollider, CharacterController (moves on a flat ground at y = 0), Rigidbody (forces give a
-// velocity the frame loop applies), Camera (projection, world-to-camera, screen and viewport points).
+// BoxCollider, SphereCollider, CharacterController (moves on a flat ground at y = 0), Rigidbody
+// (forces give a velocity the frame loop applies), Camera (projection, world-to-camera, screen and
+// viewport points).
 using System;
 using System.Collections.Generic;
 
@@ -60,6 +61,21 @@ namespace UnityEngine
                     ext += new Vector3(Math.Abs(r.x), Math.Abs(r.y), Math.Abs(r.z));
                 }
                 return new Bounds(t.TransformPoint(center), ext * 2f);
+            }
+        }
+    }
+
+    /// <summary>A ball round its object's position: its bounds stay the same however it turns.</summary>
+    public class SphereCollider : Collider
+    {
+        public float radius = 0.5f;
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+                return new Bounds(transform.position, Vector3.one * r * 2f);
             }
         }
     }
