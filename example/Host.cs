@@ -31,6 +31,9 @@ public static class Host
   leap finger X Y [DISTANCE]    a finger pointing at screen pixel X,Y (DISTANCE <= 0: touching)
   leap none | leap off          no hands (device connected) | device unplugged
   gyro X Y Z                    the device attitude as euler angles
+  tilt X Y Z                    the device acceleration (its accelerometer)
+  camera NAME                   a camera's position and projection matrix
+  external METHOD [VALUE]       the web page's call: SendMessage to the menu (VALUE a float)
   load SCENE | ui | status | help | quit";
 
     static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -120,6 +123,15 @@ public static class Host
                     break;
                 case "leap": LeapCommand(a); break;
                 case "gyro": Input.gyro.attitude = Quaternion.Euler(F(a[1]), F(a[2]), F(a[3])); break;
+                case "tilt": Input.acceleration = new Vector3(F(a[1]), F(a[2]), F(a[3])); break;
+                case "camera":
+                    Camera cam = Find(a[1]).GetComponent<Camera>();
+                    Log(a[1] + " at " + cam.transform.position + ", projection:\n" + cam.projectionMatrix);
+                    break;
+                case "external":
+                    if (a.Length > 2) WeltadexGameMenu.menu.SendMessage(a[1], F(a[2]));
+                    else WeltadexGameMenu.menu.SendMessage(a[1]);
+                    break;
                 case "load":
                     AsyncOperation op = Application.LoadLevelAsync(a[1]);
                     for (int i = 0; i < 10 && !op.isDone; i++) Frame();
@@ -173,6 +185,7 @@ public static class Host
         GameObject go = Find(name);
         Collider col = go.GetComponent<Collider>();
         if (col != null && !col.enabled) { Log(name + " is disabled"); return; }
+        if (col != null && UnderPanel(col.transform) && !OnScreen(col, out _)) { Log(name + " is not on screen"); return; }
         UICamera.Notify(go, message, arg);
     }
 
@@ -276,24 +289,30 @@ public static class Host
     // ---------------- what is shown ----------------
     static void ListUI()
     {
+        foreach (UnityEngine.Object c in UnityEngine.Object.FindObjectsOfType(typeof(Collider)))
+        {
+            var col = (Collider)c;
+            if (!UnderPanel(col.transform) || !OnScreen(col, out Vector3 s)) continue;
+            string info = col.enabled ? "" : " (disabled)";
+            if (col.GetComponent<UISlider>()) info += " value=" + N(col.GetComponent<UISlider>().sliderValue);
+            if (col.GetComponent<UICheckbox>()) info += " checked=" + col.GetComponent<UICheckbox>().isChecked;
+            if (col.GetComponent<UIInput>()) info += " text=" + col.GetComponent<UIInput>().text;
+            foreach (WeltadexGameMenuWidget w in col.GetComponentsInChildren<WeltadexGameMenuWidget>())
+                if (w.name.EndsWith("CheckBoxCheck") || w.name.EndsWith("CheckBoxCross")) info += " " + w.name + "=" + (w.alpha > 0 ? "shown" : "hidden");
+            Log(string.Format(CultureInfo.InvariantCulture, "  {0} at {1:0},{2:0}{3}", col.name, s.x, s.y, info));
+        }
+    }
+
+    /// <summary>Whether a UI camera shows the collider's centre, and where on the screen.</summary>
+    static bool OnScreen(Collider col, out Vector3 s)
+    {
+        s = Vector3.zero;
         foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UICamera)))
         {
-            Camera cam = ((UICamera)o).GetComponent<Camera>();
-            foreach (UnityEngine.Object c in UnityEngine.Object.FindObjectsOfType(typeof(Collider)))
-            {
-                var col = (Collider)c;
-                if (!UnderPanel(col.transform)) continue;
-                Vector3 s = cam.WorldToScreenPoint(col.bounds.center);
-                if (s.z <= 0 || s.x < 0 || s.y < 0 || s.x > Screen.width || s.y > Screen.height) continue;
-                string info = col.enabled ? "" : " (disabled)";
-                if (col.GetComponent<UISlider>()) info += " value=" + N(col.GetComponent<UISlider>().sliderValue);
-                if (col.GetComponent<UICheckbox>()) info += " checked=" + col.GetComponent<UICheckbox>().isChecked;
-                if (col.GetComponent<UIInput>()) info += " text=" + col.GetComponent<UIInput>().text;
-                foreach (WeltadexGameMenuWidget w in col.GetComponentsInChildren<WeltadexGameMenuWidget>())
-                    if (w.name.EndsWith("CheckBoxCheck") || w.name.EndsWith("CheckBoxCross")) info += " " + w.name + "=" + (w.alpha > 0 ? "shown" : "hidden");
-                Log(string.Format(CultureInfo.InvariantCulture, "  {0} at {1:0},{2:0}{3}", col.name, s.x, s.y, info));
-            }
+            s = ((UICamera)o).GetComponent<Camera>().WorldToScreenPoint(col.bounds.center);
+            if (s.z > 0 && s.x >= 0 && s.y >= 0 && s.x <= Screen.width && s.y <= Screen.height) return true;
         }
+        return false;
     }
 
     static bool UnderPanel(Transform t) { return t != null && (t.GetComponent<UIPanel>() || UnderPanel(t.parent)); }
@@ -331,6 +350,13 @@ public static class Host
                 + " special=" + (WeltadexGame.reloadables.ezzilSpecialAttack.reloaded ? "ready" : "reloading")
                 + " anim=" + anim.GetCurrentAnimatorStateInfo(0).name + "," + anim.GetCurrentAnimatorStateInfo(1).name + "," + anim.GetCurrentAnimatorStateInfo(2).name
                 + " input=" + WeltadexGame.inputMode + " coop=" + WeltadexGame.coopMode);
+            foreach (YoyoBoxSensor hit in WeltadexGame.player.GetComponentsInChildren<YoyoBoxSensor>())
+            {
+                BoxCollider box = hit.GetComponent<BoxCollider>();
+                if (hit.searching) sb.Append(" " + hit.name + "=centre z " + N(box.center.z) + " depth " + N(box.size.z));
+            }
+            GameObject ball = GameObject.Find("/ball");
+            if (ball) sb.Append(" ball=(" + N(ball.transform.position.x) + "," + N(ball.transform.position.y) + "," + N(ball.transform.position.z) + ")");
         }
         sb.Append(" time=" + N(Time.time) + (Time.timeScale < 1 ? " timeScale=" + N(Time.timeScale) : ""));
         return sb.ToString();

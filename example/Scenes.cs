@@ -164,10 +164,19 @@ public static class Scenes
         menu.newCoopGame.buttonEnabled = false;
         menu.joinCoopGame = Button("joinCoopGame", mm, -300, 130, "");
         menu.joinCoopGame.buttonEnabled = false;
-        menu.mainMenuCredits = Button("credits", mm, -300, 70, "").GetComponent<UIButton>();
+        WeltadexGameMenuWidget credits = Button("credits", mm, -300, 70, "");
+        credits.requestUrl = "credits.html";
+        menu.mainMenuCredits = credits.GetComponent<UIButton>();
         Button("exit", mm, -300, 10, "clickExit");
 
-        menu.coopModeCharChoice = Add<UIPanel>("coopModeCharChoice", main);
+        // The character choice waits off screen (where clickJoinCoopGameAs* puts it back) until
+        // joinCoopGame slides it in.
+        menu.coopModeCharChoice = Add<UIPanel>("coopModeCharChoice", main, 1294.312f);
+        var slideIn = menu.coopModeCharChoice.gameObject.AddComponent<TweenPosition>();
+        slideIn.from = new Vector3(1294.312f, 0, 0);
+        slideIn.duration = 0.3f;
+        slideIn.enabled = false;
+        menu.joinCoopGame.gameObject.AddComponent<UIButtonTween>().tweenTarget = slideIn.gameObject;
         Button("joinAsWeltadex", menu.coopModeCharChoice.transform, -300, -70, "clickJoinCoopGameAsWeltadex");
         Button("joinAsEzzil", menu.coopModeCharChoice.transform, -300, -130, "clickJoinCoopGameAsEzzil");
 
@@ -214,10 +223,25 @@ public static class Scenes
 
     static void BuildMainMenuScene()
     {
+        BuildIntroVideo();
         if (WeltadexGameMenu.menu) return;
         var menu = (GameObject)Object.Instantiate(menuPrefab);
         UIInput input = menu.GetComponentInChildren<UIInput>();
         input.text = PlayerPrefs.GetString("coopServerAddress", input.text);
+    }
+
+    /// <summary>The intro over the menu (in front of its panels), stopped by a click anywhere on it.</summary>
+    static void BuildIntroVideo()
+    {
+        GameObject intro = Go("introVideo", null, 10000, 0, -10);
+        intro.AddComponent<UIPanel>();
+        Box(intro, new Vector3(Screen.width, Screen.height, 1), Vector3.zero);
+        var billboard = Add<UITexture>("videoBillboard", intro.transform);
+        Audio(billboard.gameObject);
+        var video = intro.AddComponent<WeltadexVideo>();
+        video.videoBillboard = billboard;
+        video.movieTexture = new MovieTexture();
+        video.movieAudioClip = Clip("introSound", 30);
     }
 
     // ---------------- prefabs ----------------
@@ -350,6 +374,16 @@ public static class Scenes
         special.reloadTime = 8;
         game._reloadables = new Reloadables { weltadexSpell = spell, ezzilSpecialAttack = special };
         game._gameItemTypes = lightPrefabs;
+        gameGo.AddComponent<WeltadexFPSCounter>();
+
+        GameObject ball = Go("ball", null, 4, 0.5f, 8);
+        ball.AddComponent<SphereCollider>();
+        ball.AddComponent<Rigidbody>().drag = 1;
+        ball.AddComponent<RollABall>().speed = 100;
+        GameObject water = Go("water", null, 0, 0, 10);
+        var waterCam = Add<Camera>("waterCamera", null, 0, 5, -10);
+        waterCam.transform.rotation = Quaternion.Euler(20, 0, 0);
+        waterCam.gameObject.AddComponent<ObliqueNear>().plane = water.transform;
 
         BuildEnemy(new Vector3(0, 0, 30));
 
@@ -450,7 +484,7 @@ public static class Scenes
         Box(go, min, new Vector3(0, 0.5f, 1.2f));
         var s = go.AddComponent<YoyoBoxSensor>();
         s.sensorName = name;
-        s.expandConstraints = new ExpandConstraints();
+        s.expandConstraints = new ExpandConstraints { z = ExpandConstraintDirection.Backward };   // grows away from the hero
         s.minSize = min;
         s.maxSize = max;
         return s;

@@ -165,6 +165,14 @@ public class CoopTests : GameTest, IClassFixture<CoopServer>, IDisposable
         Assert.True(Until(() => menu.coopServerCheckBoxCheck.alpha == 1), "no tick for " + server.address);
     }
 
+    /// <summary>The host announces its game; the guest opens the character choice and picks a hero.</summary>
+    void Join(Partner host, string hero)
+    {
+        host.Send("coopGameMaster=True");
+        Assert.True(Until(() => menu.joinCoopGame.GetComponent<UIButton>().isEnabled));
+        Run("click joinCoopGame\nwait 0.5\nclick joinAs" + hero);
+    }
+
     // ---------------- job 3: the coop server check ----------------
 
     [Theory]
@@ -220,9 +228,9 @@ public class CoopTests : GameTest, IClassFixture<CoopServer>, IDisposable
     {
         using var host = new Partner(server.address);
         CheckServer();
-        host.Send("coopGameMaster=True");
-        Assert.True(Until(() => menu.joinCoopGame.GetComponent<UIButton>().isEnabled));
-        Run("click joinCoopGame\nclick joinAsEzzil");
+        Run("click joinAsEzzil");   // the choice is off screen until a host announced its game
+        Assert.Equal(0, PlayerPrefs.GetInt("coopMode"));
+        Join(host, "Ezzil");
         Assert.True(Until(() => host.Guid("coopCharSlave=Ezzil") != null && host.Guid("require=initData") != null));
         Assert.Equal(CoopModes.Slave, WeltadexGame.coopMode);
 
@@ -272,7 +280,7 @@ public class CoopTests : GameTest, IClassFixture<CoopServer>, IDisposable
     {
         using var host = new Partner(server.address);
         CheckServer();
-        Run("click joinAsWeltadex");
+        Join(host, "Weltadex");
         Assert.True(Until(() => host.Count("coopCharSlave=Weltadex;guid=" + host.Guid("coopCharSlave=Weltadex")) >= 2 && host.Guid("require=initData") != null));
         string charGuid = host.Guid("coopCharSlave=Weltadex"), initGuid = host.Guid("require=initData");
         host.Send("confirmReception=" + charGuid);

@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
         Host.realTime = false;
         Host.echo = false;
         Engine.throwExceptions = true;
+        WeltadexGameMenu.hideInCountdown = 0;   // a static that a test ended during a load would leave set
         Scenes.Register();
         Engine.LoadScene("mainMenu");
         Host.Frames(2);

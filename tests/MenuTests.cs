@@ -76,11 +76,15 @@ public class MenuTests : GameTest, System.IDisposable
         Assert.False(Shown);
         Assert.Equal(1f, Time.timeScale);
 
-        Menu.mainMenuCredits.GetComponent<WeltadexGameMenuWidget>().requestUrl = "http://weltadex/credits";
-        Menu.SendMessage("externalClickCredits");
+        Run("external externalClickCredits");   // the web page around the game
         Assert.True(Shown);
         Assert.Equal(0f, Time.timeScale);
-        Assert.Contains("Application.OpenURL http://weltadex/credits", logs);
+        Assert.Contains("Application.OpenURL credits.html", logs);
+        logs.Clear();
+        Run("click credits\nexternal externalSlideDifficulty 0.8");
+        Assert.Contains("Application.OpenURL credits.html", logs);
+        Assert.Equal(0.8f, WeltadexGameMenu.settings.difficulty.sliderValue, 3);
+        Assert.Equal(0.8f, WeltadexGame.normalizedDifficulty, 3);
 
         Run("click exit");
         Assert.True(Engine.quitRequested);

@@ -108,8 +108,16 @@ public class PlayerTests : PlayingTest
         enemy.endReachedDistance = 2.6f;
         Run("frames 200 Vertical=1\nwait 3");
         Assert.InRange(Vector3.Distance(enemy.transform.position, PlayerPos), 2.5f, 2.6f);
-        Assert.True(Press("Attack1", "layerUpperBody.attack1"));
+        BoxCollider box = GameObject.Find("attackHitSensor").GetComponent<BoxCollider>();
+        float front = 0;
+        for (int i = 0; i < 5 && enemy.health == 30; i++)
+        {
+            Run("frames 1 button=Attack1");
+            for (int frame = 0; frame < 25; frame++) { Host.Frame(); front = Mathf.Max(front, box.center.z); }
+        }
         Assert.True(enemy.health < 30);
+        Assert.True(front > 1.3f, "the box grows away from the hero: its centre reached " + front);
+        Assert.Equal(1.2f, box.center.z);
     }
 
     [Theory]

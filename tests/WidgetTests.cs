@@ -45,28 +45,20 @@ public class WidgetTests : GameTest, System.IDisposable
         Assert.Equal(new[] { "...", "..", ".", "", "..." }, seen);
     }
 
-    // Job 12: the video shows its panel, plays its movie with the billboard's audio, and a click stops and hides it.
+    // Job 12: the intro over the menu shows its panel and plays its movie with the billboard's audio from the
+    // start; a click stops and hides it.
     [Fact]
-    public void VideoPlaysWithItsSoundAndAClickStopsIt()
+    public void IntroVideoPlaysWithItsSoundAndAClickStopsIt()
     {
-        var panel = Make<UIPanel>("intro");
-        panel.alpha = 0;
-        var billboard = Make<UITexture>("billboard", typeof(AudioSource));
-        billboard.transform.parent = panel.transform;
-        AudioSource sound = billboard.GetComponent<AudioSource>();
-        sound.playOnAwake = false;
-        var video = panel.gameObject.AddComponent<WeltadexVideo>();
-        video.movieTexture = new MovieTexture();
-        video.movieAudioClip = new AudioClip("introSound", 10);
-        video.videoBillboard = billboard;
-        Host.Frames(1);
-        Assert.Equal(1f, panel.alpha);
-        Assert.Same(video.movieTexture, billboard.mainTexture);
+        var video = GameObject.Find("introVideo").GetComponent<WeltadexVideo>();
+        AudioSource sound = video.videoBillboard.GetComponent<AudioSource>();
+        Assert.Equal(1f, video.GetComponent<UIPanel>().alpha);
+        Assert.Same(video.movieTexture, video.videoBillboard.mainTexture);
         Assert.Same(video.movieAudioClip, sound.clip);
         Assert.True(video.movieTexture.isPlaying && sound.isPlaying);
-        Run("click intro");
+        Run("click introVideo");
         Assert.False(video.movieTexture.isPlaying || sound.isPlaying);
-        Assert.False(panel.gameObject.activeSelf);
+        Assert.False(video.gameObject.activeSelf);
     }
 
     // Job 12: the FPS counter shows the frames a second of each half second while debug is set in the menu;
@@ -77,8 +69,7 @@ public class WidgetTests : GameTest, System.IDisposable
     public void FpsCounterShowsTheRateWhileDebugIsOn(bool debug)
     {
         Run("check debug " + debug);
-        Make<WeltadexFPSCounter>("fps");
-        Host.Frames(40);
+        Play();
         Assert.Equal(debug, logs.Contains("GUI.Box: FPS: 60.00"));
         Assert.Equal(debug, logs.Exists(l => l.StartsWith("GUI.Box: FPS")));
     }
@@ -103,34 +94,31 @@ public class WidgetTests : GameTest, System.IDisposable
         Assert.True(Vector3.Angle(player.forward, follower.transform.forward) < 0.01f);
     }
 
-    // Job 13: the device tilt pushes the ball, and it rolls by the distance it travelled (360° a circumference).
+    // Job 13: the device tilt pushes the level's ball, and it rolls by the distance it travelled (360° a
+    // circumference).
     [Fact]
     public void RollABallRollsAsFarAsItMoves()
     {
-        var ball = Make<RollABall>("ball", typeof(BoxCollider), typeof(Rigidbody));
-        ball.GetComponent<Rigidbody>().useGravity = false;
-        ball.speed = 300;
-        Input.acceleration = new Vector3(1, 1, 0);   // tilt (-1, 0, 1): towards -x and +z
-        Host.Frames(20);
+        Play();
+        GameObject ball = GameObject.Find("ball");
+        Vector3 start = ball.transform.position;
+        Run("tilt 1 1 0\nframes 40");   // tilt (-1, 0, 1): towards -x and +z
         ball.GetComponent<Rigidbody>().isKinematic = true;
         Host.Frames(1);   // LateUpdate rolls the last step
-        Vector3 moved = ball.transform.position;
+        Vector3 moved = ball.transform.position - start;
         Assert.True(moved.x < -0.1f && Mathf.Abs(moved.x + moved.z) < 1e-4f);
         Vector3 up = ball.transform.up;
         Assert.True(Vector3.Angle(new Vector3(up.x, 0, up.z), moved) < 1);   // the top rolls forward
         Assert.Equal(moved.magnitude / (float)System.Math.PI * 360, Vector3.Angle(Vector3.up, up), 1);
     }
 
-    // Job 13: the camera's near plane becomes the horizontal plane through plane.position: a point on it maps to
+    // Job 13: the level's water camera's near plane becomes the horizontal plane through plane.position: a point on it maps to
     // the near clip depth, points under it lie inside the view and points above it are clipped.
     [Fact]
     public void ObliqueNearClipsAtThePlane()
     {
-        var cam = Make<Camera>("waterCamera", typeof(ObliqueNear));
-        cam.transform.position = new Vector3(0, 5, -10);
-        cam.transform.rotation = Quaternion.Euler(20, 0, 0);
-        cam.GetComponent<ObliqueNear>().plane = new GameObject("water").transform;
-        Host.Frames(2);
+        Play();
+        var cam = GameObject.Find("waterCamera").GetComponent<Camera>();
         System.Func<Vector3, float> depth = p =>
         {
             Vector3 v = cam.worldToCameraMatrix.MultiplyPoint(p);
