@@ -318,6 +318,7 @@ public static class Host
     static bool UnderPanel(Transform t) { return t != null && (t.GetComponent<UIPanel>() || UnderPanel(t.parent)); }
 
     static string N(float v) { return v.ToString("0.#", CultureInfo.InvariantCulture); }
+    static string N(Vector3 v) { return "(" + N(v.x) + "," + N(v.y) + "," + N(v.z) + ")"; }
 
     public static string Status()
     {
@@ -334,7 +335,7 @@ public static class Host
                 if (e.dead) { dead++; continue; }
                 alive++;
                 Vector3 q = e.transform.position;
-                near += " " + e.controller.name + "=" + N(e.controller.health) + "hp@(" + N(q.x) + "," + N(q.y) + "," + N(q.z) + ")" + (e.controller.target ? "+target" : "");
+                near += " " + e.controller.name + "=" + N(e.controller.health) + "hp@" + N(q) + (e.controller.target ? "+target" : "");
             }
             string state = WeltadexGame.generalInterface.hud.gameWonOverlay.gameObject.activeSelf ? "won"
                 : WeltadexGame.gameOverState == GameOverStates.Started ? "dying"
@@ -345,7 +346,7 @@ public static class Host
             sb.Append(" hero=" + WeltadexGame.currentChar + " health=" + N(WeltadexGame.health.weltadex) + "/" + N(WeltadexGame.health.ezzil)
                 + " lights=" + N(l.blue) + "," + N(l.green) + "," + N(l.red) + "," + N(l.violett) + "," + N(l.yellow)
                 + " enemies=" + alive + " alive," + dead + " dead" + near + " game=" + state
-                + " pos=(" + N(p.x) + "," + N(p.y) + "," + N(p.z) + ")"
+                + " pos=" + N(p)
                 + " spell=" + (WeltadexGame.reloadables.weltadexSpell.reloaded ? "ready" : "reloading")
                 + " special=" + (WeltadexGame.reloadables.ezzilSpecialAttack.reloaded ? "ready" : "reloading")
                 + " anim=" + anim.GetCurrentAnimatorStateInfo(0).name + "," + anim.GetCurrentAnimatorStateInfo(1).name + "," + anim.GetCurrentAnimatorStateInfo(2).name
@@ -356,7 +357,7 @@ public static class Host
                 if (hit.searching) sb.Append(" " + hit.name + "=centre z " + N(box.center.z) + " depth " + N(box.size.z));
             }
             GameObject ball = GameObject.Find("/ball");
-            if (ball) sb.Append(" ball=(" + N(ball.transform.position.x) + "," + N(ball.transform.position.y) + "," + N(ball.transform.position.z) + ")");
+            if (ball) sb.Append(" ball=" + N(ball.transform.position));
         }
         sb.Append(" time=" + N(Time.time) + (Time.timeScale < 1 ? " timeScale=" + N(Time.timeScale) : ""));
         return sb.ToString();

@@ -173,7 +173,7 @@ public static class Scenes
         // joinCoopGame slides it in.
         menu.coopModeCharChoice = Add<UIPanel>("coopModeCharChoice", main, 1294.312f);
         var slideIn = menu.coopModeCharChoice.gameObject.AddComponent<TweenPosition>();
-        slideIn.from = new Vector3(1294.312f, 0, 0);
+        slideIn.from = menu.coopModeCharChoice.transform.localPosition;
         slideIn.duration = 0.3f;
         slideIn.enabled = false;
         menu.joinCoopGame.gameObject.AddComponent<UIButtonTween>().tweenTarget = slideIn.gameObject;

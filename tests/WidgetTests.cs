@@ -112,8 +112,9 @@ public class WidgetTests : GameTest, System.IDisposable
         Assert.Equal(moved.magnitude / (float)System.Math.PI * 360, Vector3.Angle(Vector3.up, up), 1);
     }
 
-    // Job 13: the level's water camera's near plane becomes the horizontal plane through plane.position: a point on it maps to
-    // the near clip depth, points under it lie inside the view and points above it are clipped.
+    // Job 13: the level's water camera's near plane becomes the horizontal plane through plane.position: a
+    // point on it maps to the near clip depth, points under it lie inside the view and points above it are
+    // clipped.
     [Fact]
     public void ObliqueNearClipsAtThePlane()
     {
