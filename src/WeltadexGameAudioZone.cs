@@ -41,13 +41,14 @@ public class WeltadexGameAudioZone : WeltadexGameZone
 		
 		if(!playerInZone && audio.isPlaying)
 		{
-			// fade counts down from fadeTime to 0, so the mapped volume falls linearly, e.g.
-			// fadeTime 1 and origVolume 0.8 give 0.4 halfway.
-			fade = Mathf.Clamp(fade - Time.deltaTime, 0, 100);
+			// fade counts down to 0 from the time left at the current volume (fadeTime at full
+			// volume), so the mapped volume falls linearly, e.g. fadeTime 1 and origVolume 0.8 give
+			// 0.4 halfway, and a fade-in cut short falls from where it stood.
+			fade = Mathf.Clamp(WeltadexUtils.map(audio.volume, 0, origVolume, 0, fadeTime) - Time.deltaTime, 0, 100);
 			audio.volume = Mathf.Clamp01(WeltadexUtils.map(fade, 0, fadeTime, 0, origVolume));
 			
-			// Stop only once fully silent, then rearm the countdown so the next entry fades in
-			// over the full fadeTime.
+			// Stop only once fully silent, so the next entry fades in from silence over the full
+			// fadeTime.
 			if(audio.volume == 0)
 			{
 				audio.Stop();	
@@ -57,9 +58,9 @@ public class WeltadexGameAudioZone : WeltadexGameZone
 		}
 		else if(playerInZone && audio.volume < origVolume)
 		{
-			fade = Mathf.Clamp(fade - Time.deltaTime, 0, 100);
+			fade = Mathf.Clamp(WeltadexUtils.map(audio.volume, origVolume, 0, 0, fadeTime) - Time.deltaTime, 0, 100);
 			// Reversed range maps fade 0 to origVolume, so the volume rises as the countdown runs
-			// down.
+			// down, from the current volume when a fade-out was cut short.
 			audio.volume = Mathf.Clamp01(WeltadexUtils.map(fade, 0, fadeTime, origVolume, 0));
 			
 			if(audio.volume == origVolume)

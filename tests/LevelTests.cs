@@ -74,6 +74,13 @@ public class LevelTests : GameTest
         Assert.Equal(0.4f, cave.volume, 1);
         Run("wait 0.6");
         Assert.Equal(0.8f, cave.volume, 3);
+        Player.position = new Vector3(0, 0, 5);   // out and back in: the fade turns round where it stands
+        Run("wait 0.25");
+        Player.position = new Vector3(13, 0, 17);
+        Run("frames 1");
+        Assert.Equal(0.6f, cave.volume, 1);
+        Run("wait 0.3");
+        Assert.Equal(0.8f, cave.volume, 3);
         Player.position = new Vector3(0, 0, 5);
         Run("wait 0.5");
         Assert.Equal(0.4f, cave.volume, 1);
