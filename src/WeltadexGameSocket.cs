@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityScript.Lang;
 using System;
+using System.Globalization;
 using SocketIOClient;
 using Array = UnityScript.Lang.Array;
 
@@ -543,12 +544,12 @@ public class WeltadexGameSocket : MonoBehaviour
 
 	public static void send (System.String name, System.Object val)
 	{
-		send (new WeltadexGameSocketObject (name, val.ToString()));
+		send (new WeltadexGameSocketObject (name, Convert.ToString (val, CultureInfo.InvariantCulture)));
 	}
 
 	public static void sendImportant (System.String name, System.Object val)
 	{
-		WeltadexGameSocketObject messageObject = new WeltadexGameSocketObject (name, val.ToString(), true);
+		WeltadexGameSocketObject messageObject = new WeltadexGameSocketObject (name, Convert.ToString (val, CultureInfo.InvariantCulture), true);
 		outgoingImportantLGSOs.push (messageObject);
 		messageObject.stored = true;
 		debugLog ("Important socket message stored till confirmation: " + messageObject.socketMessage);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityScript.Lang;
 using System;
+using System.Globalization;
 
 [System.Serializable]
 public class WeltadexGameSocketObject
@@ -125,9 +126,9 @@ public class WeltadexGameSocketObject
 			boolValue = false;
 		}
 		// Every numeric field is filled from the same text, and a failed parse leaves that field
-		// at 0.
+		// at 0. Numbers travel with a dot, whatever the device's locale.
 		int.TryParse (stringValue, out intValue);
-		float.TryParse (stringValue, out floatValue);
+		float.TryParse (stringValue, NumberStyles.Float, CultureInfo.InvariantCulture, out floatValue);
 		if (stringValue.Contains ("(")) {
 			// "(1.0, 2.0, 3.0)" splits into ["", "1.0", " 2.0", " 3.0", ""], so the numbers sit at
 			// indices 1 to 3.
@@ -136,9 +137,9 @@ public class WeltadexGameSocketObject
 			float y = 0;
 			float z = 0;
 			if (parts.Length >= 4) {
-				float.TryParse (parts [1].Trim (), out x);
-				float.TryParse (parts [2].Trim (), out y);
-				float.TryParse (parts [3].Trim (), out z);
+				float.TryParse (parts [1].Trim (), NumberStyles.Float, CultureInfo.InvariantCulture, out x);
+				float.TryParse (parts [2].Trim (), NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+				float.TryParse (parts [3].Trim (), NumberStyles.Float, CultureInfo.InvariantCulture, out z);
 			}
 			vector3Value = new Vector3 (x, y, z);
 		}

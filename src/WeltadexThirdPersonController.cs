@@ -822,7 +822,7 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 				break;
 		}
 		// Important messages take precedence when both flags could apply.
-		if(send && !sendImportant) WeltadexGameSocket.send(parameterName, parameterVal.ToString()); else if(sendImportant) WeltadexGameSocket.sendImportant(parameterName, parameterVal.ToString());
+		if(send && !sendImportant) WeltadexGameSocket.send(parameterName, parameterVal); else if(sendImportant) WeltadexGameSocket.sendImportant(parameterName, parameterVal);
 	}
 
 	void OnControllerColliderHit (ControllerColliderHit hit) {
@@ -1002,8 +1002,8 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 		}
 		// Axis changes are sent to the partner only when a value changes, to limit traffic.
 		if(WeltadexGame.coopMode != CoopModes.None && WeltadexGame.currentChar == WeltadexGame.coopChar) {
-			if(prevInputHor != inputHor) WeltadexGameSocket.send(new WeltadexGameSocketObject("axisHorizontal", inputHor.ToString()));
-			if(prevInputVer != inputVer) WeltadexGameSocket.send(new WeltadexGameSocketObject("axisVertical", inputVer.ToString()));
+			if(prevInputHor != inputHor) WeltadexGameSocket.send(new WeltadexGameSocketObject("axisHorizontal", inputHor.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+			if(prevInputVer != inputVer) WeltadexGameSocket.send(new WeltadexGameSocketObject("axisVertical", inputVer.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 		}
 	}
 }

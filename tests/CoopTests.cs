@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -115,6 +116,7 @@ public class CoopTests : GameTest, IClassFixture<CoopServer>, IDisposable
 
     public new void Dispose()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         if (WeltadexGameSocket.gameSocket) WeltadexGameSocket.gameSocket.closeSocket();
         ResetSocket();
         base.Dispose();
@@ -226,6 +228,7 @@ public class CoopTests : GameTest, IClassFixture<CoopServer>, IDisposable
     [Fact]
     public void GuestJoinsAndPlaysWhatTheHostSends()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // a decimal comma: numbers still travel with a dot
         using var host = new Partner(server.address);
         CheckServer();
         Run("click joinAsEzzil");   // the choice is off screen until a host announced its game
@@ -235,11 +238,11 @@ public class CoopTests : GameTest, IClassFixture<CoopServer>, IDisposable
         Assert.Equal(CoopModes.Slave, WeltadexGame.coopMode);
 
         host.Send("confirmReception=" + host.Guid("coopCharSlave=Ezzil"), "confirmReception=" + host.Guid("require=initData"),
-            "weltadexHealth=40", "ezzilHealth=50", "lightOfDreamsRed=3", "weltadexSpellReloaded=False", "ezzilSpecialAttackReloaded=False",
+            "weltadexHealth=40.5", "ezzilHealth=50", "lightOfDreamsRed=3", "weltadexSpellReloaded=False", "ezzilSpecialAttackReloaded=False",
             "mainDirectionalLightEulerAngles=(10.0, 20.0, 30.0)",
             "lightOfDreamsBlue=2;guid=1234567", "lightOfDreamsBlue=9;guid=1234567");
         Assert.True(Until(() => host.Count("confirmReception=1234567") == 2 && WeltadexGame.lightOfDreams.red == 3));
-        Assert.Equal(40, WeltadexGame.health.weltadex);
+        Assert.Equal(40.5f, WeltadexGame.health.weltadex);
         Assert.Equal(50, WeltadexGame.health.ezzil);
         Assert.Equal(3, WeltadexGame.lightOfDreams.red);
         Assert.Equal(2, WeltadexGame.lightOfDreams.blue);
@@ -250,6 +253,8 @@ public class CoopTests : GameTest, IClassFixture<CoopServer>, IDisposable
 
         host.Send("currentChar=Ezzil");
         Assert.True(Until(() => WeltadexGame.currentChar == Chars.Ezzil), "the guest does not take the host's hero");
+        Run("frames 5 Horizontal=0.5");
+        Assert.True(Until(() => host.Has("axisHorizontal=0.5")), "the guest's own hero's axis is not sent");
 
         host.Send("gameWon=true;guid=2345678");
         Assert.True(Until(() => WeltadexGame.generalInterface.hud.gameWonOverlay.gameObject.activeSelf));
