@@ -135,6 +135,10 @@ public class WeltadexGameSocket : MonoBehaviour
 
 	public virtual void openSocket ()
 	{
+		// A client still connecting is closed first, so its events stop.
+		if (socket != null) {
+			socket.Close ();
+		}
 		socket = new SocketIOClient.Client (coopServerAddress);
 		socket.Opened += (sender, e) => socketOpened (sender, e as MessageEventArgs);
 		socket.Message += socketMessage;
@@ -165,7 +169,10 @@ public class WeltadexGameSocket : MonoBehaviour
 			}
 		}
 		if (e != null && e.Message.Event == "message") {
-			incomingSocketMessages.push(e.Message.MessageText);
+			// Pushed from the socket's thread while Update shifts on the main thread, so both lock.
+			lock (incomingSocketMessages) {
+				incomingSocketMessages.push(e.Message.MessageText);
+			}
 		}
 	}
 
@@ -183,8 +190,10 @@ public class WeltadexGameSocket : MonoBehaviour
 			serverNotAvailable = "Server not available at " + coopServerAddress + "?";
 		}
 		debugLog ("Socket.io error: " + e.Exception.Message + " " + serverNotAvailable);
+		// Like socketOpened, only the state is changed on the socket's thread: the countdown runs
+		// out, so Update fails the check.
 		if (checkCoopServerAddress == CheckCoopServerAddressStates.TryConnect) {
-			checkCoopServerComplete (false);
+			checkCoopServerAddressTimeoutCountdown = 0;
 		}
 	}
 
@@ -220,7 +229,7 @@ public class WeltadexGameSocket : MonoBehaviour
 
 	public virtual void processIncomingSocketMessages ()
 	{
-		if (incomingSocketMessages != null) {
+		if (incomingSocketMessages != null) lock (incomingSocketMessages) {
 			// The counter is reset to 0 on every pass, so the loop always reads the head and
 			// shifts it off; it runs until the queue is empty, and messages without "weltadexGame"
 			// are dropped too.
