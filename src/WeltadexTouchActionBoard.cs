@@ -125,6 +125,9 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 				removeTouchEffect(UICamera.currentTouchID);
 			}
 		}
+		// A release after the turn changed still removes the effect its press made.
+		else if(!_pressed)
+			removeTouchEffect(UICamera.currentTouchID);
 	}
 
 	/// <summary>
@@ -140,9 +143,10 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 		if(WeltadexGame.coopMode == CoopModes.None || WeltadexGame.currentChar == WeltadexGame.coopChar)
 		{
 			// getTouchEffect returns null when this touch ID has no effect, for example when the
-			// press was ignored by the coop check but the drag was not, and the next line then
-			// throws.
+			// press was ignored by the coop check but the drag was not; such a drag is ignored too.
 			WeltadexTouchEffect touch = getTouchEffect(UICamera.currentTouchID);
+			if(touch == null)
+				return;
 			
 			touch.transform.localPosition += (Vector3)partialDelta;
 			touch.dragFullDelta += partialDelta;
@@ -213,11 +217,12 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	
 	/// <summary>
 	/// Checks for gesture.
-	/// Looks up the touch effect of the touch and checks it for a gesture.
+	/// Looks up the touch effect of the touch and checks it for a gesture; a touch without an effect
+	/// has none.
 	/// </summary>
 	/// <param name="touchID">Touch I.</param>
 	public new void checkForGesture(int touchID)
-		{ checkForGesture(getTouchEffect(touchID)); }
+		{ if(getTouchEffect(touchID) != null) checkForGesture(getTouchEffect(touchID)); }
 	
 	/// <summary>
 	/// Checks the gesture angle and magnitude.

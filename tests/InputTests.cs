@@ -23,6 +23,19 @@ public class InputTests : PlayingTest
         Run("touch up\nframes 1");
         Assert.False(effects.GetChild(0).GetComponent<ParticleSystem>().enableEmission);
 
+        // In coop only the own hero's turn takes touches; a turn that changes during a touch does not strand it.
+        WeltadexGame.coopMode = CoopModes.Master;
+        WeltadexGame.coopChar = Chars.Weltadex;
+        Run("touch down 700 500 2\nframes 1");
+        WeltadexGame.coopChar = Chars.Ezzil;
+        Run("touch up 2\nframes 1\ntouch down 600 500 3\nframes 1");
+        Assert.Equal(2, effects.childCount);
+        Assert.False(effects.GetChild(1).GetComponent<ParticleSystem>().enableEmission);
+        WeltadexGame.coopChar = Chars.Weltadex;
+        Run("touch move 620 500 3\nframes 1\ntouch up 3\nframes 1");
+        Assert.Empty(Engine.exceptions);
+        WeltadexGame.coopMode = CoopModes.None;
+
         Run("swipe 400 400 550 400");
         Assert.Contains("layerUpperBody.attack1", Watch(20));
         Run("frames 10\ntouch down 150 150 1\ntouch move 150 230 1\nframes 30\ntouch up 1\nframes 30");
