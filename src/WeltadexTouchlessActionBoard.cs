@@ -167,9 +167,8 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 	public virtual void Awake()
 	{
 		setStaticVars();
-		// This condition is always true, so the stored value is always read, and GetFloat gives 0
-		// when the key is missing.
-		if (PlayerPrefs.GetFloat("leapSensitivity") != 0 || PlayerPrefs.GetFloat("leapSensitivity") == 0)
+		// A stored value, 0 included, replaces the default; with none stored the default stays.
+		if (PlayerPrefs.HasKey("leapSensitivity"))
 			normalizedSensitivity = PlayerPrefs.GetFloat("leapSensitivity");
 	}
 
@@ -776,8 +775,8 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 			if (frontmostPointable.IsValid == true)
 			{
 				// A new frontmost finger replaces the pointer effect rather than moving the old
-				// one.
-				if (frontmostPointableId != frontmostPointable.Id)
+				// one, and a finger whose effect was removed gets a new one.
+				if (frontmostPointableId != frontmostPointable.Id || !menuTouchlessEffect)
 				{
 					frontmostPointableId = frontmostPointable.Id;
 					removeMenuTouchlessEffect();

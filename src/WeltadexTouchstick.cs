@@ -46,9 +46,8 @@ public class WeltadexTouchstick : MonoBehaviour
 		public void Awake()
 {
 	originPos = transform.localPosition;
-	// Both conditions together are always true, so the stored value is always read; when the key
-	// is missing, that read gives 0.
-	if(PlayerPrefs.GetFloat("touchstickSensitivity") != 0 || PlayerPrefs.GetFloat("touchstickSensitivity") == 0) _normalizedSensitivity = PlayerPrefs.GetFloat("touchstickSensitivity");
+	// A stored value, 0 included, replaces the default; with none stored the default stays.
+	if(PlayerPrefs.HasKey("touchstickSensitivity")) _normalizedSensitivity = PlayerPrefs.GetFloat("touchstickSensitivity");
 	if(!string.IsNullOrEmpty(PlayerPrefs.GetString("gyro"))) gyro = System.Convert.ToBoolean(PlayerPrefs.GetString("gyro"));
 }
 

@@ -127,6 +127,7 @@ public class InputTests : PlayingTest
         Assert.False(WeltadexGameMenu.menu._interface.activeSelf);
         Run("wait 2");
         Assert.True(WeltadexGameMenu.menu._interface.activeSelf);
+        Run("leap finger 412 84 0.5\nframes 3\nleap none\nframes 3");   // the finger lost for a moment, then back
         Run("leap finger 412 84 0.5\nframes 3\nleap finger 412 84\nwait 0.5");
         Assert.True(WeltadexGameMenu.menu._interface.activeSelf);
         Run("wait 1");
