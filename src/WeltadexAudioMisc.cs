@@ -139,6 +139,6 @@ public class WeltadexBackgroundAudio : MonoBehaviour
         WeltadexBackgroundAudio.playAudioClip(clip, 0, false, true);
     }
     public virtual void stopAudioSource(AudioSource source) {
-        WeltadexBackgroundAudio.effect.Stop();
+        source.Stop();
     }
 }

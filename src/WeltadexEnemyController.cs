@@ -164,7 +164,7 @@ public class WeltadexEnemyController : LizzEAIPath
 			
 			Gizmos.color = Color.magenta;
 			// The cube is 1.75 times the radius across in x and z, and as tall as the controller.
-			Gizmos.DrawWireCube(transform.position - rvoController.center, new Vector3(rvoController.radius * 1.75f, rvoController.height, rvoController.radius * 1.75f));
+			Gizmos.DrawWireCube(transform.position + rvoController.center, new Vector3(rvoController.radius * 1.75f, rvoController.height, rvoController.radius * 1.75f));
 		}
 	}
 	

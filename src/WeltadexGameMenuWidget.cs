@@ -97,7 +97,7 @@ public class WeltadexGameMenuWidget : UIButtonKeys
 
 				widget.alpha = value;
 				
-				TweenColor tween = ((TweenColor)this.GetComponent(typeof(TweenColor)));
+				TweenColor tween = ((TweenColor)widget.GetComponent(typeof(TweenColor)));
 				
 				if(tween)
 				{
