@@ -124,7 +124,7 @@ public class MenuTests : GameTest, System.IDisposable
         go.AddComponent<BoxCollider>();
         var target = new GameObject("shareLabel").AddComponent<UISprite>();
         go.AddComponent<UIButton>().tweenTarget = target.gameObject;
-        var tween = go.AddComponent<TweenColor>();
+        var tween = target.gameObject.AddComponent<TweenColor>();   // NGUI's button colour tween lives on its target
         var w = go.AddComponent<WeltadexGameMenuWidget>();
         w.weltadexGameMenuFunction = "clickExit";
         w._alpha = 0.4f;
