@@ -222,7 +222,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// </summary>
 	/// <param name="touchID">Touch I.</param>
 	public new void checkForGesture(int touchID)
-		{ if(getTouchEffect(touchID) != null) checkForGesture(getTouchEffect(touchID)); }
+		{ WeltadexTouchEffect touchEffect = getTouchEffect(touchID); if(touchEffect != null) checkForGesture(touchEffect); }
 	
 	/// <summary>
 	/// Checks the gesture angle and magnitude.
