@@ -1,8 +1,5 @@
 using System;
-using System.Collections;
 using UnityEngine;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 using Array = UnityScript.Lang.Array;
 
 [Serializable]
@@ -228,18 +225,11 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 			// baseline stays tied to the same hand when another hand comes further left.
 			if (currentFrame.Hands.Count > 0 && leftHand.IsValid)
 			{
-				Leap.Hand touchlessLeftHand;
-				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(currentFrame.Hands);
-				while (enumerator.MoveNext())
+				foreach (Leap.Hand touchlessLeftHand in currentFrame.Hands)
 				{
-					object tmp0 = enumerator.Current;
-					if (!(tmp0 is Leap.Hand))
-						tmp0 = RuntimeServices.Coerce(tmp0, typeof(Leap.Hand));
-					touchlessLeftHand = (Leap.Hand)tmp0;
 					if (touchlessLeftHand.IsValid && touchlessLeftHand.Id == leftHand.Id)
 					{
 						hand = touchlessLeftHand;
-						UnityRuntimeServices.Update(enumerator, touchlessLeftHand);
 						position = hand.PalmPosition;
 						break;
 					}
@@ -418,7 +408,7 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 								);
 							}
 							// gesture
-							Leap.Vector dirDifference2 = direction - initialLeftHandDirection;
+							Leap.Vector dirChange = direction - initialLeftHandDirection;
 							float pitchUpThreshold = WeltadexUtils.map
 							(
 								normalizedSensitivity, 0, 1, 0.6f, 0.4f
@@ -433,7 +423,7 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 							(
 								gestureLeftHandPitchUpAvailableIn <= 0
 								&&
-								dirDifference2.y >= pitchUpThreshold
+								dirChange.y >= pitchUpThreshold
 							)
 							{
 								gestureLeftHandPitchUp = true;
@@ -454,7 +444,7 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 							(
 								gestureLeftHandMoveUpAvailableIn <= 0
 								&&
-								dirDifference2.y < pitchUpThreshold
+								dirChange.y < pitchUpThreshold
 								&&
 								posChange.y >= moveUpThreshold
 							)
@@ -490,10 +480,9 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 		// pause start once, not every frame.
 		if (WeltadexGame.controller && WeltadexTouchless.calibratedOnce)
 		{
-			TweenAlpha tweenAlpha;
 			if (WeltadexGame.generalInterface.hud.leapCalibrating.color.a == 0)
 			{
-				tweenAlpha = TweenAlpha.Begin
+				TweenAlpha.Begin
 				(
 					WeltadexGame.generalInterface.hud.leapCalibrating.gameObject,
 					0.5f, 0.75f
@@ -508,14 +497,8 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 		if (useGestures)
 		{
 			Leap.GestureList currentGestures = currentFrame.Gestures();
-			Leap.Gesture gesture;
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(currentGestures);
-			while (enumerator.MoveNext())
+			foreach (Leap.Gesture gesture in currentGestures)
 			{
-				object tmp1 = enumerator.Current;
-				if (!(tmp1 is Leap.Gesture))
-					tmp1 = RuntimeServices.Coerce(tmp1, typeof(Leap.Gesture));
-				gesture = (Leap.Gesture)tmp1;
 				// With one hand any gesture counts; with more, only the rightmost hand counts and
 				// never the tracked left hand. The && binds tighter than ||.
 				if
@@ -532,59 +515,40 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 				{
 					// Gestures are updated across frames by Leap gesture Id so one motion becomes
 					// one entry, not one per frame.
-					WeltadexTouchlessGesture tempA = getGesture(gesture.Id);
-					UnityRuntimeServices.Update(enumerator, gesture);
-					if (!tempA)
+					WeltadexTouchlessGesture touchlessGesture = getGesture(gesture.Id);
+					if (!touchlessGesture)
 					{
 						gestures.push(WeltadexTouchlessGesture.create(gesture));
-						UnityRuntimeServices.Update(enumerator, gesture);
 					}
 					else
 					{
-						tempA.gesture = gesture;
-						UnityRuntimeServices.Update(enumerator, gesture);
+						touchlessGesture.gesture = gesture;
 					}
 				}
 			}
 			// processing gestures
 			Array gesturesForRemove = new Array();
-			WeltadexTouchlessGesture tempB;
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(gestures);
-			while (enumerator2.MoveNext())
+			foreach (WeltadexTouchlessGesture touchlessGesture in gestures)
 			{
-				object tmp2 = enumerator2.Current;
-				if (!(tmp2 is WeltadexTouchlessGesture))
-					tmp2 = RuntimeServices.Coerce(tmp2, typeof(WeltadexTouchlessGesture));
-				tempB = (WeltadexTouchlessGesture)tmp2;
 				// A completed gesture is checked only in the frame it completed and once, then
 				// dropped on a later frame; in-progress ones stay in the list.
-				if (tempB.complete == true)
+				if (touchlessGesture.complete == true)
 				{
-					if (tempB.frameId == currentFrame.Id && tempB.processed == false)
+					if (touchlessGesture.frameId == currentFrame.Id && touchlessGesture.processed == false)
 					{
-						checkForGesture(tempB);
-						UnityRuntimeServices.Update(enumerator2, tempB);
-						tempB.processed = true;
-						UnityRuntimeServices.Update(enumerator2, tempB);
+						checkForGesture(touchlessGesture);
+						touchlessGesture.processed = true;
 					}
-					else if (tempB.frameId < currentFrame.Id)
+					else if (touchlessGesture.frameId < currentFrame.Id)
 					{
-						gesturesForRemove.push(tempB);
-						UnityRuntimeServices.Update(enumerator2, tempB);
+						gesturesForRemove.push(touchlessGesture);
 					}
 				}
 			}
 			// removing not-usable gestures
-			WeltadexTouchlessGesture tempC;
-			IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(gesturesForRemove);
-			while (enumerator3.MoveNext())
+			foreach (WeltadexTouchlessGesture gestureForRemove in gesturesForRemove)
 			{
-				object tmp3 = enumerator3.Current;
-				if (!(tmp3 is WeltadexTouchlessGesture))
-					tmp3 = RuntimeServices.Coerce(tmp3, typeof(WeltadexTouchlessGesture));
-				tempC = (WeltadexTouchlessGesture)tmp3;
-				gestures.Remove(tempC);
-				UnityRuntimeServices.Update(enumerator3, tempC);
+				gestures.Remove(gestureForRemove);
 			}
 		}
 	}
@@ -592,18 +556,11 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 	public virtual WeltadexTouchlessGesture getGesture(int id)
 	{
 		WeltadexTouchlessGesture result = null;
-		WeltadexTouchlessGesture tempA;
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(gestures);
-		while (enumerator.MoveNext())
+		foreach (WeltadexTouchlessGesture touchlessGesture in gestures)
 		{
-			object tmp4 = enumerator.Current;
-			if (!(tmp4 is WeltadexTouchlessGesture))
-				tmp4 = RuntimeServices.Coerce(tmp4, typeof(WeltadexTouchlessGesture));
-			tempA = (WeltadexTouchlessGesture)tmp4;
-			if (tempA.id == id)
+			if (touchlessGesture.id == id)
 			{
-				result = tempA;
-				UnityRuntimeServices.Update(enumerator, tempA);
+				result = touchlessGesture;
 				break;
 			}
 		}
@@ -671,45 +628,45 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 	public virtual bool checkGestureAngleAndMagnitude(Vector2 swipDelta, TouchlessGestures gestureType)
 	{
 		bool result = false;
-		float tempA;
-		float tempB;
-		float tempC;
-		float tempD;
+		float angle;
+		float angle2;
+		float angle3;
+		float angle4;
 		switch (gestureType)
 		{
 			case TouchlessGestures.HorizontalLine:
-				tempA = Vector2.Angle(swipDelta, gestureProperties.horizontalLine);
-				tempB = Vector2.Angle(-swipDelta, gestureProperties.horizontalLine);
+				angle = Vector2.Angle(swipDelta, gestureProperties.horizontalLine);
+				angle2 = Vector2.Angle(-swipDelta, gestureProperties.horizontalLine);
 				if
 				(
-					(tempA <= gestureProperties.gestureAngleThreshold || tempB <= gestureProperties.gestureAngleThreshold)
+					(angle <= gestureProperties.gestureAngleThreshold || angle2 <= gestureProperties.gestureAngleThreshold)
 					&&
 					swipDelta.magnitude >= gestureProperties.horizontalLine.magnitude
 				)
 					result = true;
 				break;
 			case TouchlessGestures.VerticalLine:
-				tempA = Vector2.Angle(swipDelta, gestureProperties.verticalLine);
-				tempB = Vector2.Angle(-swipDelta, gestureProperties.verticalLine);
+				angle = Vector2.Angle(swipDelta, gestureProperties.verticalLine);
+				angle2 = Vector2.Angle(-swipDelta, gestureProperties.verticalLine);
 				if
 				(
-					(tempA <= gestureProperties.gestureAngleThreshold || tempB <= gestureProperties.gestureAngleThreshold)
+					(angle <= gestureProperties.gestureAngleThreshold || angle2 <= gestureProperties.gestureAngleThreshold)
 					&&
 					swipDelta.magnitude >= gestureProperties.verticalLine.magnitude
 				)
 					result = true;
 				break;
 			case TouchlessGestures.DiagonalLine:
-				tempA = Vector2.Angle(swipDelta, gestureProperties.diagonalLine);
-				tempB = Vector2.Angle(-swipDelta, gestureProperties.diagonalLine);
+				angle = Vector2.Angle(swipDelta, gestureProperties.diagonalLine);
+				angle2 = Vector2.Angle(-swipDelta, gestureProperties.diagonalLine);
 				// Mirroring on x and on y also accepts the other diagonal, so all four diagonal
 				// directions match one reference vector.
-				tempC = Vector2.Angle(Vector2.Scale(swipDelta, new Vector2(-1, 1)), gestureProperties.diagonalLine);
-				tempD = Vector2.Angle(Vector2.Scale(swipDelta, new Vector2(1, -1)), gestureProperties.diagonalLine);
+				angle3 = Vector2.Angle(Vector2.Scale(swipDelta, new Vector2(-1, 1)), gestureProperties.diagonalLine);
+				angle4 = Vector2.Angle(Vector2.Scale(swipDelta, new Vector2(1, -1)), gestureProperties.diagonalLine);
 				if
 				(
-					(tempA <= gestureProperties.gestureAngleThreshold || tempB <= gestureProperties.gestureAngleThreshold
-					|| tempC <= gestureProperties.gestureAngleThreshold || tempD <= gestureProperties.gestureAngleThreshold)
+					(angle <= gestureProperties.gestureAngleThreshold || angle2 <= gestureProperties.gestureAngleThreshold
+					|| angle3 <= gestureProperties.gestureAngleThreshold || angle4 <= gestureProperties.gestureAngleThreshold)
 					&&
 					swipDelta.magnitude >= gestureProperties.diagonalLine.magnitude
 				)
@@ -726,32 +683,17 @@ public class WeltadexTouchlessActionBoard : MonoBehaviour
 	public virtual void updateGestureEffects()
 	{
 		Array effectsForRemove = new Array();
-		WeltadexTouchlessEffect tempA;
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(gestureEffects);
-		while (enumerator.MoveNext())
+		foreach (WeltadexTouchlessEffect effect in gestureEffects)
 		{
-			object tmp5 = enumerator.Current;
-			if (!(tmp5 is WeltadexTouchlessEffect))
-				tmp5 = RuntimeServices.Coerce(tmp5, typeof(WeltadexTouchlessEffect));
-			tempA = (WeltadexTouchlessEffect)tmp5;
-			tempA.update();
-			UnityRuntimeServices.Update(enumerator, tempA);
-			if (tempA.lifetime <= 0)
+			effect.update();
+			if (effect.lifetime <= 0)
 			{
-				effectsForRemove.push(tempA);
-				UnityRuntimeServices.Update(enumerator, tempA);
+				effectsForRemove.push(effect);
 			}
 		}
-		WeltadexTouchlessEffect tempB;
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(effectsForRemove);
-		while (enumerator2.MoveNext())
+		foreach (WeltadexTouchlessEffect effectForRemove in effectsForRemove)
 		{
-			object tmp6 = enumerator2.Current;
-			if (!(tmp6 is WeltadexTouchlessEffect))
-				tmp6 = RuntimeServices.Coerce(tmp6, typeof(WeltadexTouchlessEffect));
-			tempB = (WeltadexTouchlessEffect)tmp6;
-			gestureEffects.Remove(tempB);
-			UnityRuntimeServices.Update(enumerator2, tempB);
+			gestureEffects.Remove(effectForRemove);
 		}
 	}
 

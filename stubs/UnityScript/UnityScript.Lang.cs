@@ -1,5 +1,5 @@
-// Stand-in for the UnityScript runtime (UnityScript.Lang): the dynamic Array and the enumerator
-// helpers that the scripts converted from UnityScript still call.
+// Stand-in for the UnityScript runtime (UnityScript.Lang): the dynamic Array that the scripts
+// converted from UnityScript still use.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -59,21 +59,5 @@ namespace UnityScript.Lang
         public string join(string separator) { return string.Join(separator, items); }
 
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
-    }
-
-    public static class UnityRuntimeServices
-    {
-        // Enumerates any enumerable; null enumerates nothing.
-        public static IEnumerator GetEnumerator(object value)
-        {
-            if (value == null)
-                return new object[0].GetEnumerator();
-            return ((IEnumerable)value).GetEnumerator();
-        }
-
-        // UnityScript writes an element changed inside a loop back into its collection, which
-        // matters for value types only; every caller passes back the object it read, so there is
-        // nothing to write.
-        public static void Update(IEnumerator enumerator, object newValue) { }
     }
 }
