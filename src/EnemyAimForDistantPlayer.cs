@@ -17,7 +17,6 @@ public class EnemyAimForDistantPlayer : Action
     /// </summary>
     public override ActionResult Start(Agent agent, float deltaTime) {
         WeltadexEnemyController controller = (WeltadexEnemyController)(((Mind)agent.Mind).transform.parent).GetComponent("WeltadexEnemyController");
-        int usedCharacterAttackClip = actionContext.GetContextItem<int>("charSpell");
         controller.targetDirection = WeltadexGame.player.transform.position - controller.transform.position;
         return ActionResult.SUCCESS;
     }

@@ -19,7 +19,7 @@ public class PlayerHitAction : Action
         int currentDamageMin = actionContext.GetContextItem<int>("damageMin");
         int currentDamageMax = actionContext.GetContextItem<int>("damageMax");
         int currentDamage = -Random.Range(currentDamageMin, currentDamageMax);
-        float remainingPlayerHealth = WeltadexGame.changePlayerHealth(currentDamage, Chars.None);
+        WeltadexGame.changePlayerHealth(currentDamage, Chars.None);
         WeltadexEnemy ownEnemy = ((WeltadexEnemyController)((Mind)agent.Mind).transform.parent.gameObject.GetComponent(typeof(WeltadexEnemyController))).weltadexEnemy;
         ownEnemy.playerDamage -= currentDamage;
         ownEnemy.playerHits += 1;

@@ -228,21 +228,17 @@ public class WeltadexEnemyController : LizzEAIPath
 
    	public override void activateGUI(bool showGUI)
 	{
-		GameObject obj = null;
-		
 		if (showGUI)
 		{
-			foreach(GameObject tmpObj in gameplayGUI.objectInstances)
+			foreach(GameObject obj in gameplayGUI.objectInstances)
 			{
-				obj = tmpObj;
 				obj.SetActive(true);
 			}
 		}
 		else
 		{
-			foreach(GameObject tmpObj in gameplayGUI.objectInstances)
+			foreach(GameObject obj in gameplayGUI.objectInstances)
 			{
-				obj = tmpObj;
 				// Hiding tolerates destroyed or missing instances; showing does not.
 				if (obj) obj.SetActive(false);
 			}
@@ -328,22 +324,19 @@ public class WeltadexEnemyController : LizzEAIPath
 	
 	public override void performSpell(int charSpell)
 	{
-    	int _switch1 = charSpell;
-    	if (_switch1 == 1)
+    	if (charSpell == 1)
    		{
 			if (nextSpell1In <= 0)
 			{
 				playAudioClip(sounds.spells[charSpell - 1], audioSources.effects);
 				
-				GameObject spell1GameObject = null;
-
 				Vector3 playerPos = WeltadexGame.player.transform.position - actions.spell1InstanciationTransform.position;
 				// Aim 1.2 units above the player's pivot, toward the body rather than the feet.
 				playerPos.y += 1.2f;
 				
 				Quaternion rot = Quaternion.LookRotation(playerPos);
 				
-				spell1GameObject = (GameObject) UnityEngine.Object.Instantiate(actions.spell1Prefab, actions.spell1InstanciationTransform.position, rot);
+				GameObject spell1GameObject = (GameObject) UnityEngine.Object.Instantiate(actions.spell1Prefab, actions.spell1InstanciationTransform.position, rot);
 
 				spell1GameObject.rigidbody.AddForce(playerPos.normalized * ((WeltadexProjectile) spell1GameObject.GetComponent(typeof(WeltadexProjectile))).speed);
 				((WeltadexProjectile) spell1GameObject.GetComponent(typeof(WeltadexProjectile))).damage = UnityEngine.Random.Range(actions.spell1DamageMin, actions.spell1DamageMax);
@@ -353,7 +346,7 @@ public class WeltadexEnemyController : LizzEAIPath
 				nextSpell1In = 0.1f;
 			}
        	}
-       	else if (_switch1 == 2)
+       	else if (charSpell == 2)
        	{
 			if (nextSpell2In <= 0)
 			{

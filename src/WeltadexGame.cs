@@ -543,7 +543,7 @@ public class WeltadexGame : MonoBehaviour
         float lastValueWeltadex = health.weltadex;
         float lastValueEzzil = health.ezzil;
         // Returns the clamped new health of the affected character, not the change applied.
-        float retValue = default(float);
+        float retValue = 0;
         
         switch (character)
         {

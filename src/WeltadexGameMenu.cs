@@ -154,10 +154,7 @@ public partial class WeltadexGameMenu : MonoBehaviour
 		
 		for(int i = 0; i < panels.Length; i++)
 		{
-			UIPanel panel = panels[i];
-			ref Vector3 originPanelPos = ref WeltadexGameMenu.originPanelPositions[i];
-			
-			originPanelPos = panel.transform.position;
+			originPanelPositions[i] = panels[i].transform.position;
 		}
 	}
 	

@@ -40,11 +40,9 @@ public class WeltadexGameMenuWidget : UIButtonKeys
 		{
 			((UIButton)this.GetComponent(typeof(UIButton))).isEnabled = buttonEnabled;
 			
-			Platforms platform = buttonPlatformDisabled;
-			
 			// Only Platforms.All disables the button here; other values have no effect in this
 			// method.
-			if(platform == Platforms.All)
+			if(buttonPlatformDisabled == Platforms.All)
                 ((UIButton)this.GetComponent(typeof(UIButton))).isEnabled = false;
 		}
 	}

@@ -137,9 +137,8 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 		// The character controller's capsule is resized to the active hero, and the other hero is
 		// hidden.
 		if(WeltadexGame.currentChar == Chars.Weltadex) {
-			float weltadexCenterY = weltadex.centerY;
 			Vector3 charControllerCenter = charController.center;
-			charControllerCenter.y = weltadexCenterY;
+			charControllerCenter.y = weltadex.centerY;
 			charController.center = charControllerCenter;
 			charController.radius = weltadex.radius;
 			charController.height = weltadex.height;
@@ -147,9 +146,8 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 			WeltadexUtils.hideGameObject(ezzil.gameObj);
 		}
 		else {
-			float ezzilCenterY = ezzil.centerY;
 			Vector3 charControllerCenter2 = charController.center;
-			charControllerCenter2.y = ezzilCenterY;
+			charControllerCenter2.y = ezzil.centerY;
 			charController.center = charControllerCenter2;
 			charController.radius = ezzil.radius;
 			charController.height = ezzil.height;
@@ -574,10 +572,10 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 			moveVector.y = 0;
 			Quaternion shootDirection = Quaternion.LookRotation(moveVector);
 			spellProjectile = (GameObject)Instantiate(weltadex.spellPrefab, weltadex.spellInstanciationTransform.position, shootDirection);
-			spellProjectile.rigidbody.AddForce(moveVector.normalized * (float)(spellProjectile.GetComponent(typeof(WeltadexProjectile)) as WeltadexProjectile).speed);
+			spellProjectile.rigidbody.AddForce(moveVector.normalized * (spellProjectile.GetComponent(typeof(WeltadexProjectile)) as WeltadexProjectile).speed);
 		} else {
 			spellProjectile = (GameObject)Instantiate(weltadex.spellPrefab, weltadex.spellInstanciationTransform.position, transform.rotation);
-			spellProjectile.rigidbody.AddForce(transform.forward * (float)(spellProjectile.GetComponent(typeof(WeltadexProjectile)) as WeltadexProjectile).speed);
+			spellProjectile.rigidbody.AddForce(transform.forward * (spellProjectile.GetComponent(typeof(WeltadexProjectile)) as WeltadexProjectile).speed);
 		}
 		(spellProjectile.GetComponent(typeof(WeltadexProjectile)) as WeltadexProjectile).damage = Random.Range(weltadex.damage.spell.min, weltadex.damage.spell.max);
 		// Only the master or single player resets the reload timer, so a synced spell on the slave
@@ -590,7 +588,6 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 		if(WeltadexGame.currentChar == Chars.Ezzil) playAudioClip(ezzil.sounds.specialAttackVoices[playerSpecialAttack.intParameter - 1], audioSources.voice);
 		for(int i=0; i < ezzil.specialAttackBlastEffectCount; i++) {
 			GameObject blast = (GameObject)Instantiate(ezzil.specialAttackBlastEffect, ezzil.specialAttackInstanciationTransform.position, transform.rotation);
-			(blast.GetComponent(typeof(WeltadexBlastEffect)) as WeltadexBlastEffect).delay = i * 0.15f;
 			(blast.GetComponent(typeof(WeltadexBlastEffect)) as WeltadexBlastEffect).delay = i * 0.15f;
 			// Every second blast rolls the opposite way, and each blast starts 0.15 s after the
 			// previous one.
@@ -625,7 +622,6 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 	/// </summary>
 	public void detectEnemyHit(AttackTypes type) {
 		List<GameObject> enemyHits = null;
-		GameObject enemyHit = null;
 		int curDamage;
 		switch(type) {
 			case AttackTypes.Attack:
@@ -638,7 +634,7 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 					if(enemyHits.Count > 0) {
 						// A single attack hurts only the first enemy the sensor reports; combos
 						// and special attacks below hurt every enemy found.
-						enemyHit = enemyHits[0];
+						GameObject enemyHit = enemyHits[0];
 						// Damage is passed negated because changeEnemyHealth takes a health
 						// change, not a damage amount.
 						if(WeltadexGame.currentChar == Chars.Weltadex) curDamage = -Random.Range(weltadex.damage.attack.min, weltadex.damage.attack.max); else curDamage = -Random.Range(ezzil.damage.attack.min, ezzil.damage.attack.max);
@@ -656,8 +652,7 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 					enemyHits = comboHitSensor.GetObjectsWithAspect("enemyHit");
 					if(enemyHits.Count > 0) {
 						WeltadexGame.debugLog("Combo enemies hit " + enemyHits.Count);
-						foreach(GameObject hitObject in enemyHits) {
-							enemyHit = hitObject;
+						foreach(GameObject enemyHit in enemyHits) {
 							if(WeltadexGame.currentChar == Chars.Weltadex) curDamage = -Random.Range(weltadex.damage.combo.min, weltadex.damage.combo.max); else curDamage = -Random.Range(ezzil.damage.combo.min, ezzil.damage.combo.max);
 							(enemyHit.GetComponent(typeof(WeltadexEnemyController)) as WeltadexEnemyController).changeEnemyHealth(curDamage);
 						}
@@ -674,8 +669,7 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 					enemyHits = specialAttackHitSensor.GetObjectsWithAspect("enemyHit");
 					if(enemyHits.Count > 0) {
 						WeltadexGame.debugLog("SpecialAttack enemies hit " + enemyHits.Count);
-						foreach(GameObject hitObject in enemyHits) {
-							enemyHit = hitObject;
+						foreach(GameObject enemyHit in enemyHits) {
 							if(WeltadexGame.currentChar == Chars.Weltadex) curDamage = -Random.Range(weltadex.damage.specialAttack.min, weltadex.damage.specialAttack.max); else curDamage = -Random.Range(ezzil.damage.specialAttack.min, ezzil.damage.specialAttack.max);
 							(enemyHit.GetComponent(typeof(WeltadexEnemyController)) as WeltadexEnemyController).changeEnemyHealth(curDamage);
 							(enemyHit.GetComponent(typeof(WeltadexEnemyController)) as WeltadexEnemyController).applyImpactFrom(transform.position, ezzil.specialAttackForce);
@@ -717,9 +711,8 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 			if(WeltadexGame.currentChar == Chars.Weltadex) {
 				WeltadexGame.setCurrentChar(Chars.Ezzil);
 				currentAnimator = ezzilAnimator;
-				float ezzilCenterY = ezzil.centerY;
 				Vector3 charControllerCenter = charController.center;
-				charControllerCenter.y = ezzilCenterY;
+				charControllerCenter.y = ezzil.centerY;
 				charController.center = charControllerCenter;
 				charController.radius = ezzil.radius;
 				charController.height = ezzil.height;
@@ -728,9 +721,8 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 			} else {
 				WeltadexGame.setCurrentChar(Chars.Weltadex);
 				currentAnimator = weltadexAnimator;
-				float weltadexCenterY = weltadex.centerY;
 				Vector3 charControllerCenter2 = charController.center;
-				charControllerCenter2.y = weltadexCenterY;
+				charControllerCenter2.y = weltadex.centerY;
 				charController.center = charControllerCenter2;
 				charController.radius = weltadex.radius;
 				charController.height = weltadex.height;

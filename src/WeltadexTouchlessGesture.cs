@@ -75,9 +75,7 @@ public class WeltadexTouchlessGesture : ScriptableObject
     			    			
     			Vector normalizedPosition = null;
     			
-    			var _gestureType = type;
-    			
-    			if(_gestureType == Gesture.GestureType.TYPESWIPE)
+    			if(type == Gesture.GestureType.TYPESWIPE)
     			{
 	    			var _swipeGesture = new SwipeGesture(value);
 	    			
@@ -120,7 +118,7 @@ public class WeltadexTouchlessGesture : ScriptableObject
 	    			gestureParts.push(_swipeGesture);
 	    		}
 	    		
-    			else if(_gestureType == Gesture.GestureType.TYPECIRCLE)
+    			else if(type == Gesture.GestureType.TYPECIRCLE)
     			{
 	    			var _circleGesture = new CircleGesture(value);
 	    			

@@ -26,7 +26,7 @@ public class WeltadexVideo : MonoBehaviour {
 		videoBillboard.mainTexture = movieTexture;
 		// If no audio source is assigned, it falls back to one on the billboard; audioSource must
 		// end up non-null, or the next line throws.
-		if(!audioSource && ((AudioSource) ((Component) videoBillboard).GetComponent(typeof(AudioSource)))) audioSource = ((AudioSource) ((Component) videoBillboard).GetComponent(typeof(AudioSource)));
+		if(!audioSource && ((AudioSource) videoBillboard.GetComponent(typeof(AudioSource)))) audioSource = ((AudioSource) videoBillboard.GetComponent(typeof(AudioSource)));
 		
 		audioSource.clip = movieAudioClip;
 	}
