@@ -62,9 +62,9 @@ public class WeltadexDial : MonoBehaviour
                 this.dialToNearestStop();
             }
             else {
-                Color alpha2 = this.GetComponent<UIWidget>().color;
-                alpha2.a = this.originAlpha;
-                this.GetComponent<UIWidget>().color = alpha2;
+                Color alpha = this.GetComponent<UIWidget>().color;
+                alpha.a = this.originAlpha;
+                this.GetComponent<UIWidget>().color = alpha;
             }
         }
     }

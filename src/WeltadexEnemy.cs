@@ -19,12 +19,12 @@ public class WeltadexEnemy : ScriptableObject
     /// and damageMax 14 is 7 + 7/2 = 10.
     /// </summary>
     public static WeltadexEnemy create(WeltadexEnemyController _controller) {
-        WeltadexEnemy all = (WeltadexEnemy)ScriptableObject.CreateInstance(typeof(WeltadexEnemy));
-        all.controller = _controller;
-        all.controller.weltadexEnemy = all;
-        all.transform = _controller.transform;
-        all.type = _controller.type;
-        all.averageDamage = _controller.actions.damageMin + ((_controller.actions.damageMax - _controller.actions.damageMin) / 2);
-        return all;
+        WeltadexEnemy enemy = (WeltadexEnemy)ScriptableObject.CreateInstance(typeof(WeltadexEnemy));
+        enemy.controller = _controller;
+        enemy.controller.weltadexEnemy = enemy;
+        enemy.transform = _controller.transform;
+        enemy.type = _controller.type;
+        enemy.averageDamage = _controller.actions.damageMin + ((_controller.actions.damageMax - _controller.actions.damageMin) / 2);
+        return enemy;
     }
 }

@@ -500,16 +500,16 @@ public class WeltadexEnemyController : LizzEAIPath
 		{
 			// Dispatch on the boxed runtime type. Only float, int and bool reach the animator; any
 			// other type is printed and ignored.
-			string _switch2 = parameterVal.GetType().Name;
-			if (_switch2 == "Single")
+			string valType = parameterVal.GetType().Name;
+			if (valType == "Single")
 			{
 		        currentAnimator.SetFloat(parameterName, RuntimeServices.UnboxSingle(parameterVal));
 		    }
-		    else if (_switch2 == "Int32")
+		    else if (valType == "Int32")
 		    {
 		        currentAnimator.SetInteger(parameterName, (int) parameterVal);
 		    }
-		    else if (_switch2 == "Boolean")
+		    else if (valType == "Boolean")
 		    {
 		        currentAnimator.SetBool(parameterName, (bool) parameterVal);
 		    }

@@ -902,7 +902,7 @@ public class WeltadexGame : MonoBehaviour
     {
         // The difference is taken before clamping, so it can exceed the change actually applied.
         // Example: health 95 of 100 with +10 yields 15, while the stored value becomes 100.
-        float retValue = value - health.weltadex;
+        float healthChange = value - health.weltadex;
         health.weltadex = value;
         health.weltadex = Mathf.Clamp(health.weltadex, 0, origHealth.weltadex);
         // The bar width is mapped onto 0..250. Example: 50 of 100 gives an x-scale of 125.
@@ -911,14 +911,14 @@ public class WeltadexGame : MonoBehaviour
         weltadexBarScale.x = newValueX;
         generalInterface.hud.weltadexHealthBar.transform.localScale = weltadexBarScale;
         
-        checkForDamage(retValue);
+        checkForDamage(healthChange);
         
         return health.weltadex;
     }
     
     public static float setEzzilHealth (float value)
     {
-        float retValue = value - health.ezzil;
+        float healthChange = value - health.ezzil;
         health.ezzil = value;
         health.ezzil = Mathf.Clamp(health.ezzil, 0, origHealth.ezzil);
         float newValueX = WeltadexUtils.map(health.ezzil, 0, origHealth.ezzil, 0, 250);
@@ -926,7 +926,7 @@ public class WeltadexGame : MonoBehaviour
         ezzilBarScale.x = newValueX;
         generalInterface.hud.ezzilHealthBar.transform.localScale = ezzilBarScale;
         
-        checkForDamage(retValue);
+        checkForDamage(healthChange);
         
         return health.ezzil;
     }

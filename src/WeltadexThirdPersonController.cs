@@ -146,9 +146,9 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 			WeltadexUtils.hideGameObject(ezzil.gameObj);
 		}
 		else {
-			Vector3 charControllerCenter2 = charController.center;
-			charControllerCenter2.y = ezzil.centerY;
-			charController.center = charControllerCenter2;
+			Vector3 charControllerCenter = charController.center;
+			charControllerCenter.y = ezzil.centerY;
+			charController.center = charControllerCenter;
 			charController.radius = ezzil.radius;
 			charController.height = ezzil.height;
 			currentAnimator = ezzilAnimator;
@@ -180,19 +180,19 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 		if(WeltadexGame.coopMode == CoopModes.None || (WeltadexGame.coopMode != CoopModes.None && WeltadexGame.currentChar == WeltadexGame.coopChar)) checkForActionInputs();
 		performActions();
 
-		float localChar;
-		if(WeltadexGame.currentChar == Chars.Weltadex) localChar = weltadex.charSpeed; else localChar = ezzil.charSpeed;
+		float charSpeed;
+		if(WeltadexGame.currentChar == Chars.Weltadex) charSpeed = weltadex.charSpeed; else charSpeed = ezzil.charSpeed;
 		// Horizontal speed is scaled by the active hero's charSpeed, so switching heroes changes
 		// walking speed without touching moveSpeed.
-		Vector3 finalMoveDirection = moveDirection * moveSpeed * localChar + new Vector3(0, verticalSpeed, 0) + inAirVelocity;
+		Vector3 finalMoveDirection = moveDirection * moveSpeed * charSpeed + new Vector3(0, verticalSpeed, 0) + inAirVelocity;
 		finalMoveDirection *= Time.deltaTime;
 		// On the slave the planar move is dropped and only vertical and in-air motion is applied,
 		// since horizontal placement comes from the partner.
 		if(!playerDeath.boolParameter) if(WeltadexGame.coopMode != CoopModes.Slave) collisionFlags = charController.Move(finalMoveDirection);
 		else {
-			Vector3 finalMoveDirectionMaster = new Vector3(0, verticalSpeed, 0) + inAirVelocity;
-			finalMoveDirectionMaster *= Time.deltaTime;
-			collisionFlags = charController.Move(finalMoveDirectionMaster);
+			Vector3 finalMoveDirectionSlave = new Vector3(0, verticalSpeed, 0) + inAirVelocity;
+			finalMoveDirectionSlave *= Time.deltaTime;
+			collisionFlags = charController.Move(finalMoveDirectionSlave);
 		}
 		
 		// On the ground the facing follows the move direction; in the air it follows actual
@@ -721,9 +721,9 @@ public class WeltadexThirdPersonController : MonoBehaviour {
 			} else {
 				WeltadexGame.setCurrentChar(Chars.Weltadex);
 				currentAnimator = weltadexAnimator;
-				Vector3 charControllerCenter2 = charController.center;
-				charControllerCenter2.y = weltadex.centerY;
-				charController.center = charControllerCenter2;
+				Vector3 charControllerCenter = charController.center;
+				charControllerCenter.y = weltadex.centerY;
+				charController.center = charControllerCenter;
 				charController.radius = weltadex.radius;
 				charController.height = weltadex.height;
 				WeltadexUtils.showGameObject(weltadex.gameObj);

@@ -83,13 +83,13 @@ public class WeltadexTouchstick : MonoBehaviour
 		dragFullDelta += partialDelta;
 
 		// The accumulated drag is clamped to the move radius, so the knob cannot leave the circle.
-		Vector2 colWorldPosition = Vector2.ClampMagnitude(dragFullDelta, currentMoveRadius);
+		Vector2 clampedDragDelta = Vector2.ClampMagnitude(dragFullDelta, currentMoveRadius);
 		
-		float _lostImagePosX = originPos.x + colWorldPosition.x;
-		transform.localPosition = new Vector3(_lostImagePosX, transform.localPosition.y, transform.localPosition.z);
+		float touchstickPosX = originPos.x + clampedDragDelta.x;
+		transform.localPosition = new Vector3(touchstickPosX, transform.localPosition.y, transform.localPosition.z);
 		
-		float _lostImagePosY = originPos.y + colWorldPosition.y;
-		transform.localPosition = new Vector3(transform.localPosition.x, _lostImagePosY, transform.localPosition.z);
+		float touchstickPosY = originPos.y + clampedDragDelta.y;
+		transform.localPosition = new Vector3(transform.localPosition.x, touchstickPosY, transform.localPosition.z);
 		
 	}
 }

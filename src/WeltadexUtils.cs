@@ -78,8 +78,8 @@ public class WeltadexUtils {
 	/// </summary>
 	public static void cleanUpCharRig(GameObject obj) {
         foreach(var dep in new string[]{ "Master_Con", "Root_2"}) {
-            var _temp = GameObject.Find(dep);
-            if(_temp) UnityEngine.Object.Destroy(_temp);
+            var rigPart = GameObject.Find(dep);
+            if(rigPart) UnityEngine.Object.Destroy(rigPart);
         }
     }
 	
