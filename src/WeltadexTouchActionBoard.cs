@@ -78,7 +78,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// Awake this instance.
 	/// Setting up board is directly accessable through the static variable 'board'.
 	/// </summary>
-	public new void Awake()
+	public void Awake()
 	{
 		board = this;
 		gestureProperties = _gestureProperties;
@@ -88,7 +88,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// Update this instance.
 	/// Makes debugging gesture possible through the very confusing 'debugGestureDoubleVerticalLine' bool in the editor.
 	/// </summary>
-	public new void Update()
+	public void Update()
 	{	
 		// This is a one-shot inspector trigger: it raises the flag once and then clears itself, so
 		// ticking the box again fires it again.
@@ -107,7 +107,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// or to check if the touch is a gesture and when it is, remove the touch as well.
 	/// </summary>
 	/// <param name="_pressed">Was the touch board pressed</param>
-	public new void OnPress(bool _pressed)
+	public void OnPress(bool _pressed)
 	{
 		// In coop mode only the coop character's turn takes input, and the same check guards
 		// OnDrag.
@@ -138,7 +138,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// whether its mouse or touch screen, is still moving. In this case, checking for gestures makes sense.
 	/// </summary>
 	/// <param name="partialDelta">Partial delta that has changed the amount it was dragged think</param>
-	public new void OnDrag(Vector2 partialDelta)
+	public void OnDrag(Vector2 partialDelta)
 	{
 		if(WeltadexGame.coopMode == CoopModes.None || WeltadexGame.currentChar == WeltadexGame.coopChar)
 		{
@@ -164,7 +164,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// <summary>
 	/// Triggers when a Double Click is detected.
 	/// </summary>
-	public new void OnDoubleClick()
+	public void OnDoubleClick()
 	{	
 		gestureTap = false;
 		gestureDoubleTap = true;
@@ -177,7 +177,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// Uses the checkGestureAngleAndMagnitude function.
 	/// </summary>
 	/// <param name="touchEffect">The touch effect to be looked at</param>
-	public new void checkForGesture(WeltadexTouchEffect touchEffect)
+	public void checkForGesture(WeltadexTouchEffect touchEffect)
 	{
 		// Diagonal is tested first, so a drag that also fits horizontal or vertical is taken as
 		// diagonal. The order decides which gesture wins.
@@ -221,7 +221,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// has none.
 	/// </summary>
 	/// <param name="touchID">Touch I.</param>
-	public new void checkForGesture(int touchID)
+	public void checkForGesture(int touchID)
 		{ WeltadexTouchEffect touchEffect = getTouchEffect(touchID); if(touchEffect != null) checkForGesture(touchEffect); }
 	
 	/// <summary>
@@ -233,7 +233,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// <param name="dragDelta">Drag delta</param>
 	/// <param name="gesture">Gesture.</param>
 	/// <returns>boolean</returns>
-	public new bool checkGestureAngleAndMagnitude(Vector2 dragDelta, TouchGestures gesture)
+	public bool checkGestureAngleAndMagnitude(Vector2 dragDelta, TouchGestures gesture)
 	{	
 		bool gestureCheck = false;
 		float angle;
@@ -290,7 +290,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// The instantiated effect is pushed (added to) the touchEffects array.
 	/// </summary>
 	/// <param name="touchID">Touch ID</param>
-	public new void createTouchEffect(int touchID)
+	public void createTouchEffect(int touchID)
 	{
 		ParticleSystem instantiatedEffect = touchEffectWeltadex.effectPrefab;
 		Color instantiatedHighlightColor = touchEffectWeltadex.highlightColor;
@@ -323,7 +323,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// Clacks on the particle system duration + start delay before the instantiated object is destroyed.
 	/// </summary>
 	/// <param name="touchID">Touch I</param>
-	public new void removeTouchEffect(int touchID)
+	public void removeTouchEffect(int touchID)
 	{
 		for(int i = 0; i < touchEffects.length; i++)
 		{
@@ -350,7 +350,7 @@ public class WeltadexTouchActionBoard : MonoBehaviour
 	/// </summary>
 	/// <returns>The touch effect.</returns>
 	/// <param name="touchID">Touch I</param>
-	public new WeltadexTouchEffect getTouchEffect(int touchID)
+	public WeltadexTouchEffect getTouchEffect(int touchID)
 	{
 		WeltadexTouchEffect getTouchEffect = null;
 		

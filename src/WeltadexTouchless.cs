@@ -67,7 +67,7 @@ public class WeltadexTouchless : MonoBehaviour
 	/// <summary>
 	/// Awake mod to setup the static variables.
 	/// </summary>
-	public new void Awake()
+	public void Awake()
 		{ setStaticVars(); }
 
 	/// <summary>
@@ -99,11 +99,11 @@ public class WeltadexTouchless : MonoBehaviour
 	}
 
 	// Important while switching between scenes.
-	public new void Start()
+	public void Start()
 		{ DontDestroyOnLoad(transform.gameObject); }
 		
 	// Called each frame.
-	public new void Update()
+	public void Update()
 	{	
 	}
 
