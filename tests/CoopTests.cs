@@ -1,5 +1,5 @@
-// Coop tests: the coop server check from the menu (job 3) and the host's and the guest's exchange
-// through the coop server stand-in (job 4), then the message rules they rest on. The server
+// Coop tests: the coop server check from the menu and the host's and the guest's exchange
+// through the coop server stand-in, then the message rules they rest on. The server
 // (stubs/coop-server) runs once for the class; the other player is the test itself, a raw Socket.IO
 // client (NuGet SocketIOClient 3.0.6) on the same server, since one process runs only one game.
 using System;
@@ -175,7 +175,7 @@ public class CoopTests : GameTest, IClassFixture<CoopServer>, IDisposable
         Run("click joinCoopGame\nwait 0.5\nclick joinAs" + hero);
     }
 
-    // ---------------- job 3: the coop server check ----------------
+    // ---------------- the coop server check ----------------
 
     [Theory]
     [InlineData("server", true)]   // the coop server answers
@@ -202,7 +202,7 @@ public class CoopTests : GameTest, IClassFixture<CoopServer>, IDisposable
         finally { silent.Stop(); }
     }
 
-    // ---------------- job 4: coop play ----------------
+    // ---------------- coop play ----------------
 
     [Fact]
     public void HostTakesTheOtherHeroAndAnswersTheGuestsInitRequest()

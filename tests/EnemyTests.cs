@@ -1,4 +1,4 @@
-// Job 7 (the BoneMage: WeltadexEnemyController on LizzEAIPath, its WeltadexEnemy record and the
+// The BoneMage (WeltadexEnemyController on LizzEAIPath, its WeltadexEnemy record and the
 // RAIN actions the host's behaviour tree runs) and the rules it rests on, played in the host's
 // level: the BoneMage stands at z 30, wakes within 25 m and sees 12 m.
 using System.Collections.Generic;

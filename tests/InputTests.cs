@@ -1,5 +1,5 @@
-// Jobs 9 (touch input: WeltadexTouchActionBoard, WeltadexTouchstick, WeltadexDial) and 10
-// (touchless input: WeltadexTouchless, WeltadexTouchlessActionBoard, WeltadexTouchlessGesture,
+// Touch input (WeltadexTouchActionBoard, WeltadexTouchstick, WeltadexDial) and touchless input
+// (WeltadexTouchless, WeltadexTouchlessActionBoard, WeltadexTouchlessGesture,
 // WeltadexTouchlessEffect) and the rules they rest on. The input mode is chosen in the menu, as a
 // user would; the host's touches are screen pixels (1024x768; the touchstick at 150,150, the
 // switch dial at 874,150, the action board everywhere else), its Leap frames a left hand, right-hand

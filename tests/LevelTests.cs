@@ -13,7 +13,7 @@ public class LevelTests : GameTest
     static Transform Player { get { return WeltadexGame.player.transform; } }
     static WeltadexEnemyController Enemy { get { return GameObject.Find("boneMage").GetComponent<WeltadexEnemyController>(); } }
 
-    // Job 5: the level session: input-mode HUD, damage flash, healing, light counters, switch HUD, game over.
+    // The level session: input-mode HUD, damage flash, healing, light counters, switch HUD, game over.
     [Fact]
     public void SessionFlashesHealsCountsSwitchesAndEndsInGameOver()
     {
@@ -49,7 +49,7 @@ public class LevelTests : GameTest
         Assert.True(Hud.restart.GetComponent<UIButton>().isEnabled);
     }
 
-    // Job 8: the rehealth zone heals at its interval, the audio zone fades its sound in and out, the death zone kills.
+    // The rehealth zone heals at its interval, the audio zone fades its sound in and out, the death zone kills.
     [Fact]
     public void ZonesHealFadeTheirSoundAndKill()
     {
@@ -93,7 +93,7 @@ public class LevelTests : GameTest
         Assert.Equal(GameOverStates.Started, WeltadexGame.gameOverState);
     }
 
-    // Job 8, level end: no win while an enemy pursues the player; once it is dead the game is won and time stops.
+    // The level end: no win while an enemy pursues the player; once it is dead the game is won and time stops.
     [Fact]
     public void LevelEndWinsOnlyWhenNoEnemyPursues()
     {
@@ -116,7 +116,7 @@ public class LevelTests : GameTest
         Assert.Equal(0f, Time.timeScale);
     }
 
-    // Job 11: the music fades to combat while an enemy pursues and back when it is gone; queued clips play when due.
+    // The music fades to combat while an enemy pursues and back when it is gone; queued clips play when due.
     [Fact]
     public void MusicCrossFadesWithCombatAndQueuedClipsPlayWhenDue()
     {

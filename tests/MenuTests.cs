@@ -31,7 +31,7 @@ public class MenuTests : GameTest, System.IDisposable
         Assert.Equal(0.8f, WeltadexGame.normalizedDifficulty, 3);
     }
 
-    // Job 1: the menu's handlers, reached through its controls, store each setting and change the game that runs.
+    // The menu's handlers, reached through its controls, store each setting and change the game that runs.
     [Fact]
     public void SettingsChangedInTheMenuReachTheRunningGame()
     {
@@ -53,7 +53,7 @@ public class MenuTests : GameTest, System.IDisposable
             new[] { "gyro", "autoAim", "dynamicDifficulty", "debug", "godMode", "demo" }.Select(k => PlayerPrefs.GetString(k)));
     }
 
-    // Job 2: Play loads the level through loadLevel with its progress, the menu hides after it; Escape pauses and resumes.
+    // Play loads the level through loadLevel with its progress, the menu hides after it; Escape pauses and resumes.
     [Fact]
     public void PlayLoadsTheLevelHidesTheMenuAndEscapeTogglesThePause()
     {

@@ -1,4 +1,4 @@
-// Job 6 (the player: WeltadexThirdPersonController with WeltadexPlayerAction, WeltadexReloadable,
+// The player (WeltadexThirdPersonController with WeltadexPlayerAction, WeltadexReloadable,
 // WeltadexProjectile, WeltadexBlastEffect, WeltadexWeapon) and the rules it rests on, played
 // through the host's level as a user would. PlayingTest, the helpers of these tests and of
 // EnemyTests and InputTests, is here too.

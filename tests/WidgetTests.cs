@@ -15,7 +15,7 @@ public class WidgetTests : GameTest, System.IDisposable
         return (T)new GameObject(name, others).AddComponent(typeof(T));
     }
 
-    // Job 12: the activity indicator turns and masks on real time, flips its fill when full, and hides;
+    // The activity indicator turns and masks on real time, flips its fill when full, and hides;
     // the menu's coop-check indicator starts hidden.
     [Fact]
     public void ActivityIndicatorTurnsAndMasksThenHides()
@@ -35,7 +35,7 @@ public class WidgetTests : GameTest, System.IDisposable
         Assert.False(indicator.gameObject.activeSelf);
     }
 
-    // Job 12: the waiting dots count down from three to none, then start again.
+    // The waiting dots count down from three to none, then start again.
     [Fact]
     public void WaitingDotsCountDownAndStartAgain()
     {
@@ -45,7 +45,7 @@ public class WidgetTests : GameTest, System.IDisposable
         Assert.Equal(new[] { "...", "..", ".", "", "..." }, seen);
     }
 
-    // Job 12: the intro over the menu shows its panel and plays its movie with the billboard's audio from the
+    // The intro over the menu shows its panel and plays its movie with the billboard's audio from the
     // start; a click stops and hides it.
     [Fact]
     public void IntroVideoPlaysWithItsSoundAndAClickStopsIt()
@@ -61,7 +61,7 @@ public class WidgetTests : GameTest, System.IDisposable
         Assert.False(video.gameObject.activeSelf);
     }
 
-    // Job 12: the FPS counter shows the frames a second of each half second while debug is set in the menu;
+    // The FPS counter shows the frames a second of each half second while debug is set in the menu;
     // without debug it shows nothing.
     [Theory]
     [InlineData(true)]
@@ -74,7 +74,7 @@ public class WidgetTests : GameTest, System.IDisposable
         Assert.Equal(debug, logs.Exists(l => l.StartsWith("GUI.Box: FPS")));
     }
 
-    // Job 13: the camera rig follows the player (without turning, as faceForward is off in the level);
+    // The camera rig follows the player (without turning, as faceForward is off in the level);
     // a follower with faceForward also turns with its target.
     [Fact]
     public void FollowTransformKeepsTheCameraRigOnThePlayer()
@@ -94,7 +94,7 @@ public class WidgetTests : GameTest, System.IDisposable
         Assert.True(Vector3.Angle(player.forward, follower.transform.forward) < 0.01f);
     }
 
-    // Job 13: the device tilt pushes the level's ball, and it rolls by the distance it travelled (360° a
+    // The device tilt pushes the level's ball, and it rolls by the distance it travelled (360° a
     // circumference).
     [Fact]
     public void RollABallRollsAsFarAsItMoves()
@@ -112,7 +112,7 @@ public class WidgetTests : GameTest, System.IDisposable
         Assert.Equal(moved.magnitude / (float)System.Math.PI * 360, Vector3.Angle(Vector3.up, up), 1);
     }
 
-    // Job 13: the level's water camera's near plane becomes the horizontal plane through plane.position: a
+    // The level's water camera's near plane becomes the horizontal plane through plane.position: a
     // point on it maps to the near clip depth, points under it lie inside the view and points above it are
     // clipped.
     [Fact]
