@@ -632,15 +632,13 @@ public class WeltadexGame : MonoBehaviour
     {
         if ((TweenAlpha) generalInterface.hud.hudDamage.GetComponent(typeof(TweenAlpha)))
         {
-            TweenAlpha tweenDamage = null;
-            
             if ((currentChar == Chars.Weltadex && health.weltadex < generalInterface.hud.hudCriticalHealth) || (currentChar == Chars.Ezzil && health.ezzil < generalInterface.hud.hudCriticalHealth))
             {
                 // An amount of 0 comes from setCurrentChar, which starts the pulsing overlay when
                 // switching to a character that is already below the critical threshold.
                 if (amount == 0)
                 {
-                    tweenDamage = TweenAlpha.Begin(generalInterface.hud.hudDamage.gameObject, generalInterface.hud.hudDamageFadeOut, 0);
+                    TweenAlpha tweenDamage = TweenAlpha.Begin(generalInterface.hud.hudDamage.gameObject, generalInterface.hud.hudDamageFadeOut, 0);
                     tweenDamage.from = 1;
                 }
                 

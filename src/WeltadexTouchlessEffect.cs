@@ -214,7 +214,7 @@ public class WeltadexTouchlessEffect : ScriptableObject
 	    	{
 	    		touching = true;
 	    		
-	    		RaycastHit hit = new RaycastHit();
+	    		RaycastHit hit;
 				bool castHit = UICamera.Raycast(WeltadexTouchlessActionBoard.cam.WorldToScreenPoint(transform.position), out hit);
 				
 				if (castHit) {
